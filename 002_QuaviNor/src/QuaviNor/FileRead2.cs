@@ -1,0 +1,11 @@
+namespace QuaviNor
+{
+    /// <summary>
+    /// Adds nothing to FileRead; it lets several readers exist as separate types.
+    /// </summary>
+    public class FileRead2 : FileRead
+    {
+        public FileRead2() {
+        }
+    }
+}

@@ -1,0 +1,44 @@
+namespace QuaviNor.ZenriNex
+{
+    public class InputDataLine
+    {
+	
+	private Recorder recorder;
+	
+	public void open(AudioFormat audioFormat, int bufferSize)
+		{
+		recorder = new Recorder();
+		// Device id -1 is passed through to the recorder; the bufferSize argument is not used
+		// here.
+		recorder.open(-1, audioFormat.getChannels(), audioFormat.getSampleRate(),audioFormat.getSampleSizeInBits() );
+		}
+
+	public void start()
+		{
+		recorder.start();
+		}
+		
+
+	public int read(byte[] b, int off, int len)
+		{
+		// Ignores off and len and fills b from its start; the return value is whatever readBLIO
+		// reports.
+		return recorder.readBLIO(b);
+		}
+		
+	public void stop()
+		{
+		recorder.stop();
+		}
+
+	public void close()
+		{
+		recorder.close();
+		recorder.Dispose();
+		}
+
+    }
+    public class SourceDataLine : OutputDataLine
+	{
+	}
+}

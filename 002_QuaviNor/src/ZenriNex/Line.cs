@@ -1,0 +1,8 @@
+namespace ZenriNex
+{
+    /// <summary>
+    /// Empty internal class with no members.
+    /// </summary>
+    class Line {
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZenriNex
+{
+    /// <summary>
+    /// Empty internal class with no members.
+    /// </summary>
+    class MixerProvider
+    {
+    }
+}
