@@ -13,7 +13,7 @@ namespace QuaviNor
         /// </summary>
         public void Show(YProfile profile, Boolean topmost)
         {
-            FormReg f = new FormReg(profile);
+            FormLicenseKey f = new FormLicenseKey(profile);
             f.Icon = (Icon)profile.GetObjectGlobal("$this.Icon");
             f.TopMost = topmost;
             f.Text = "License Information";

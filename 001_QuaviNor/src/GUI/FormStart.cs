@@ -146,8 +146,8 @@ namespace QuaviNor.GUI {
 
         private void buttonEnterLicense_Click(object sender, EventArgs e)
         {
-            ShowFormReg fa = new ShowFormReg();
-            fa.ShowDialog(profile, this.TopMost);
+            ClassShowFormReg fa = new ClassShowFormReg();
+            fa.Show(profile, this.TopMost);
 
             // Setting DialogResult on a modal form closes it. Without a license the dialog stays
             // open.

@@ -182,7 +182,7 @@ namespace QuaviNor
                 WAVEFORMATEX wfx;
                 UInt32 bufferSize = 1024;
                 // The return value of the native open is ignored, so this path always returns 0.
-                NativeSound.FileReadOpenWMAMP3File(filename, out wfx, out bufferSize);
+                YFile.FileReadOpenWMAMP3File(filename, out wfx, out bufferSize);
                 nAvgBytesPerSec = wfx.nAvgBytesPerSec;
                 nChannels = wfx.nChannels;
                 nSamplesPerSec = wfx.nSamplesPerSec;
@@ -204,8 +204,8 @@ namespace QuaviNor
             {
                 case FileType.WAV:				fr.Close();				break;
                
-                case FileType.WMA:				NativeSound.FileReadCloseFile();				break;
-                case FileType.MP3:				NativeSound.FileReadCloseFile();				break;
+                case FileType.WMA:				YFile.FileReadCloseFile();				break;
+                case FileType.MP3:				YFile.FileReadCloseFile();				break;
                 case FileType.VOX:				break;
                 case FileType.AIFF:				fr.Close();				break;
                 default:				break;
@@ -223,8 +223,8 @@ namespace QuaviNor
             {
                 case FileType.AIFF:     duration = cnsFileDuration;   break;
                 case FileType.WAV:      duration = cnsFileDuration;   break;
-                case FileType.MP3:      duration = NativeSound.FileReadGetFileDuration(); break;
-                case FileType.WMA:      duration = NativeSound.FileReadGetFileDuration(); break;
+                case FileType.MP3:      duration = YFile.FileReadGetFileDuration(); break;
+                case FileType.WMA:      duration = YFile.FileReadGetFileDuration(); break;
             }
 
             return duration;
@@ -281,17 +281,17 @@ namespace QuaviNor
                 	        
                    	// The native decoder is read once and can return fewer bytes than asked for.
                    	case FileType.WMA:
-               			bytesRead = NativeSound.FileRead(buffer, offset, currentBytesToRead);
+               			bytesRead = YFile.FileRead(buffer, offset, currentBytesToRead);
                         totalRead = bytesRead;
                			break;
                 	   
                     case FileType.MP3:
-               			bytesRead = NativeSound.FileRead(buffer, offset, currentBytesToRead);
+               			bytesRead = YFile.FileRead(buffer, offset, currentBytesToRead);
                			totalRead = bytesRead;
                			break;
                         	   
                    	case FileType.VOX:
-               			bytesRead = NativeSound.FileRead(buffer, offset, currentBytesToRead);
+               			bytesRead = YFile.FileRead(buffer, offset, currentBytesToRead);
                			totalRead = bytesRead;
                			break;
                 }
@@ -360,33 +360,33 @@ namespace QuaviNor
                         break;
 
                    	case FileType.WMA:
-                			bytesRead = NativeSound.FileRead(buffer, offset, currentBytesToRead);
+                			bytesRead = YFile.FileRead(buffer, offset, currentBytesToRead);
                 			// -1 from the native decoder marks end of stream; it rewinds to 0 and
                 			// reads once more.
                 			if (bytesRead == -1)
                 			{
-                				NativeSound.SeekPosition(0);
-                				bytesRead = NativeSound.FileRead(buffer, offset, currentBytesToRead);
+                				YFile.SeekPosition(0);
+                				bytesRead = YFile.FileRead(buffer, offset, currentBytesToRead);
                 			}
                 			totalRead = bytesRead;
                 			break;
                 	   
                     case FileType.MP3:
-                			bytesRead = NativeSound.FileRead(buffer, offset, currentBytesToRead);
+                			bytesRead = YFile.FileRead(buffer, offset, currentBytesToRead);
                 			if (bytesRead == -1)
                 			{
-                				NativeSound.SeekPosition(0);
-                				bytesRead = NativeSound.FileRead(buffer, offset, currentBytesToRead);
+                				YFile.SeekPosition(0);
+                				bytesRead = YFile.FileRead(buffer, offset, currentBytesToRead);
                 			}
                 			totalRead = bytesRead;
                 			break;
                         	   
                    	case FileType.VOX:
-                			bytesRead = NativeSound.FileRead(buffer, offset, currentBytesToRead);
+                			bytesRead = YFile.FileRead(buffer, offset, currentBytesToRead);
                 			if (bytesRead == -1)
                 			{
-                				NativeSound.SeekPosition(0);
-                				bytesRead = NativeSound.FileRead(buffer, offset, currentBytesToRead);
+                				YFile.SeekPosition(0);
+                				bytesRead = YFile.FileRead(buffer, offset, currentBytesToRead);
                 			}
                 			totalRead = bytesRead;
                 			break;

@@ -97,7 +97,7 @@ namespace QuaviNor
 				Length=recorder.readBLIO(abTempBuffer);
 				if (Length > 0 && Notify_DataEvent != null)
 				{
-                    NativeSound.GetPeaks2(abTempBuffer, Length, VU);
+                    ZenriNex.Native.GetPeaks2(abTempBuffer, Length, VU);
 					// The same YEventWaveInDataArgs and CallBackParam instances are reused for
 					// every block, so a handler must copy anything it keeps beyond the call.
 					cbp.left=VU[0];
@@ -116,7 +116,7 @@ namespace QuaviNor
 			Length=abTempBuffer.Length;
             if (Length > 0 && Notify_DataEvent != null)
 			{
-                NativeSound.GetPeaks2(abTempBuffer, Length, VU);
+                ZenriNex.Native.GetPeaks2(abTempBuffer, Length, VU);
 				cbp.left=VU[0];
 				cbp.right=VU[1];
 				cbp.pos=getProgress();
@@ -136,32 +136,6 @@ namespace QuaviNor
         public event EventHandler Notify_DataEvent;
 
 		public event EventHandler Notify_DoneEvent;
-    }
-
-    public class YSocket:YRunnable
-    {
-        public void Run()
-        {
-            YSocketSil yss;
-            YSil ys;
-            try
-            {
-                // Listens on every local address on port 8081, and each connected socket is served
-                // on its own YSil thread.
-                TcpListener tl=new TcpListener(IPAddress.Any,8081);
-                tl.Start();
-                Socket s;
-                while (true){
-                    s=tl.AcceptSocket();
-                    if(s.Connected){
-                        yss=new YSocketSil(s);
-                        ys=new YSil(yss);
-                        ys.Start();
-                    }
-                }
-            }
-            catch(Exception ){}
-        }
     }
 
     public class FileWrite
@@ -202,7 +176,7 @@ namespace QuaviNor
 			if(Path.GetExtension(filename).ToLower()==".vox")
 			{
 				fileType=FileType.VOX;
-				opened=NativeSound.FileWriteOpenVOXFile(filename,wfx);
+				opened=YFile.FileWriteOpenVOXFile(filename,wfx);
 			}
 			else if(Path.GetExtension(filename).ToLower()==".aif")
 			{
@@ -255,7 +229,7 @@ namespace QuaviNor
 			else if(Path.GetExtension(filename).ToLower()==".mp3")
 			{
 				fileType=FileType.MP3;
-				opened=NativeSound.FileWriteOpenMP3File(filename, wfx, bitrate);
+				opened=YFile.FileWriteOpenMP3File(filename, wfx, bitrate);
 
 			}
 			else if(Path.GetExtension(filename).ToLower()==".wma")
@@ -287,7 +261,7 @@ namespace QuaviNor
                         break;
                 }
 				fileType=FileType.WMA;
-                opened = NativeSound.FileWriteOpenWMAFile(filename, ref wfx, wmaBitRate);
+                opened = YFile.FileWriteOpenWMAFile(filename, ref wfx, wmaBitRate);
 
 			}
 		}
@@ -339,7 +313,7 @@ namespace QuaviNor
 			}
             else
 			{
-				NativeSound.FileWriteCloseFile();
+				YFile.FileWriteCloseFile();
 			}
 			OpenFileName="";
 			return 1;
@@ -360,7 +334,7 @@ namespace QuaviNor
             }
             else if (fileType == FileType.WAV)
                 bw.Write(data, 0, size);
-            else NativeSound.FileWriteDataFunc(data, size);
+            else YFile.FileWriteDataFunc(data, size);
         }
         #endregion
     }

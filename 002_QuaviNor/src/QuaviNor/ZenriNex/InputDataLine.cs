@@ -38,7 +38,7 @@ namespace QuaviNor.ZenriNex
 		}
 
     }
-    public class SourceDataLine : OutputDataLine
+    public class SourceDataLine : global::ZenriNex.OutputDataLine
 	{
 	}
 }

@@ -1,0 +1,171 @@
+using System;
+using System.IO;
+using System.Text;
+using Xunit;
+using QuaviNor;
+
+namespace QuaviNor.Tests
+{
+    public class FileTests
+    {
+        static string Write(string name, byte[] pcm, ushort channels, uint rate)
+        {
+            string file = Path.Combine(TestFiles.Folder(), name);
+            FileWrite fw = new FileWrite();
+            fw.Open(file, channels, rate, 16, 0);
+            // FileWrite swaps AIFF data in the caller's buffer, so it gets a copy.
+            fw.Write((byte[])pcm.Clone(), pcm.Length);
+            fw.Close();
+            return file;
+        }
+
+        [Theory]
+        [InlineData("tone.wav")]
+        [InlineData("tone.aif")]
+        public void WrittenFileReadsBackThroughFileRead(string name)
+        {
+            byte[] pcm = TestFiles.Pcm16(4410, 2);
+            string file = Write(name, pcm, 2, 44100);
+
+            FileRead fr = new FileRead();
+            uint avg, rate; ushort channels, bits; int bufferSize;
+            Assert.Equal(0, fr.Open(file, out avg, out channels, out rate, out bits, out bufferSize));
+            Assert.Equal(2, channels);
+            Assert.Equal(44100u, rate);
+            Assert.Equal(16, bits);
+            Assert.Equal(176400u, avg);
+            Assert.Equal(1000000UL, fr.GetFileDuration());
+            byte[] back = new byte[pcm.Length];
+            Assert.Equal(pcm.Length, fr.Read(back, 0, back.Length));
+            Assert.Equal(pcm, back);
+            Assert.Equal(-1, fr.Read(back, 0, back.Length));
+            fr.Close();
+        }
+
+        [Fact]
+        public void InputStreamsOfBothNamespacesGiveFormatLengthAndSamples()
+        {
+            byte[] pcm = TestFiles.Pcm16(800, 2);
+            string file = Write("stereo.wav", pcm, 2, 8000);
+            short left = BitConverter.ToInt16(pcm, 0), right = BitConverter.ToInt16(pcm, 2);
+
+            QuaviNor.ZenriNex.AudioInputStream a = new QuaviNor.ZenriNex.AudioInputStream(file);
+            Assert.Equal(4, a.getFormat().getFrameSize());
+            Assert.Equal(8000, a.getFormat().getSampleRate());
+            Assert.Equal(pcm.Length, a.getStreamLength());
+            short[] samples = new short[pcm.Length / 2];
+            Assert.Equal(samples.Length, a.ReadInt16(samples, 0, samples.Length));
+            Assert.Equal(left, samples[0]);
+            a.close();
+
+            global::ZenriNex.AudioInputStream b = global::ZenriNex.AudioSystem.getAudioInputStream(file);
+            Assert.Equal(2, b.getFormat().getChannels());
+            Assert.Equal(16, b.getFormat().getSampleSizeInBits());
+            Assert.Equal(1000000UL, b.GetFileDuration());
+            byte[] bytes = new byte[pcm.Length];
+            Assert.Equal(pcm.Length, b.read(bytes));
+            Assert.Equal(pcm, bytes);
+            b.close();
+
+            // The mono streams average left and right.
+            QuaviNor.ZenriNex.AudioInputMono16Stream m1 = new QuaviNor.ZenriNex.AudioInputMono16Stream(file);
+            global::ZenriNex.AudioInputMono16Stream m2 = new global::ZenriNex.AudioInputMono16Stream(file);
+            short[] mono1 = new short[10], mono2 = new short[10];
+            Assert.Equal(10, m1.ReadInt16Mono(mono1, 0, 10));
+            Assert.Equal(10, m2.ReadInt16Mono(mono2, 0, 10));
+            Assert.Equal((short)((left + right) / 2), mono1[0]);
+            Assert.Equal(mono1, mono2);
+            Assert.Equal(1, m2.getFormat().getChannels());
+            m1.close();
+            m2.close();
+
+            QuaviNor.ZenriNex.InputStream i1 = new QuaviNor.ZenriNex.InputStream(file);
+            global::ZenriNex.InputStream i2 = new global::ZenriNex.InputStream(file);
+            Assert.Equal(pcm.Length, i1.getStreamLength());
+            Assert.Equal(pcm.Length, i2.getStreamLength());
+            Assert.Equal(pcm[0], i1.read());
+            Assert.Equal(pcm[0], i2.read());
+            i1.close();
+            i2.close();
+        }
+
+        [Fact]
+        public void OutputStreamsOfBothNamespacesWriteFiles()
+        {
+            byte[] pcm = TestFiles.Pcm16(100, 1);
+            string folder = TestFiles.Folder();
+            string f1 = Path.Combine(folder, "one.wav"), f2 = Path.Combine(folder, "two.aif");
+
+            QuaviNor.ZenriNex.OutputStream o1 = new QuaviNor.ZenriNex.OutputStream(new QuaviNor.ZenriNex.AudioFormat(16, 1, 8000, false), f1);
+            Assert.Equal(pcm.Length, o1.write(pcm));
+            o1.close();
+            global::ZenriNex.OutputStream o2 = new global::ZenriNex.OutputStream(new global::ZenriNex.AudioFormat(16, 1, 8000, false), f2);
+            o2.write((byte[])pcm.Clone(), 0, pcm.Length);
+            o2.close();
+
+            foreach (string f in new string[] { f1, f2 })
+            {
+                global::ZenriNex.AudioInputStream s = new global::ZenriNex.AudioInputStream(f);
+                byte[] back = new byte[pcm.Length];
+                Assert.Equal(pcm.Length, s.read(back));
+                Assert.Equal(pcm, back);
+                Assert.Equal(8000, s.getFormat().getSampleRate());
+                s.close();
+            }
+        }
+
+        static byte[] Chunk(string id, byte[] body)
+        {
+            byte[] c = new byte[8 + body.Length];
+            Encoding.ASCII.GetBytes(id).CopyTo(c, 0);
+            YAPI.BigStream(body.Length).CopyTo(c, 4);
+            body.CopyTo(c, 8);
+            return c;
+        }
+
+        static byte[] Concat(params byte[][] parts)
+        {
+            MemoryStream ms = new MemoryStream();
+            foreach (byte[] p in parts) ms.Write(p, 0, p.Length);
+            return ms.ToArray();
+        }
+
+        [Fact]
+        public void AifcIsReadOnlyUncompressed()
+        {
+            byte[] big = new byte[] { 0x12, 0x34, 0x56, 0x78 };
+            string folder = TestFiles.Folder();
+            foreach (string compression in new string[] { "NONE", "ulaw" })
+            {
+                byte[] comm = Concat(YAPI.BigStream((short)1), YAPI.BigStream(2), YAPI.BigStream((short)16),
+                    YAPI.IeeeExtended(8000), Encoding.ASCII.GetBytes(compression), new byte[2]);
+                byte[] body = Concat(Encoding.ASCII.GetBytes("AIFC"), Chunk("FVER", new byte[4]), Chunk("COMM", comm),
+                    Chunk("SSND", Concat(new byte[8], big)));
+                string file = Path.Combine(folder, compression + ".aifc");
+                File.WriteAllBytes(file, Concat(Encoding.ASCII.GetBytes("FORM"), YAPI.BigStream(body.Length), body));
+
+                QuaviNor.ZenriNex.AudioInputStream s = new QuaviNor.ZenriNex.AudioInputStream();
+                if (compression == "NONE")
+                {
+                    Assert.Equal(0, s.Open(file));
+                    Assert.Equal(8000, s.getFormat().getSampleRate());
+                    byte[] back = new byte[4];
+                    Assert.Equal(4, s.read(back));
+                    Assert.Equal(new byte[] { 0x34, 0x12, 0x78, 0x56 }, back);
+                    s.close();
+                }
+                else
+                    Assert.Equal(-1, s.Open(file));
+            }
+        }
+
+        [Fact]
+        public void FileThatIsNotRiffIsRefused()
+        {
+            string file = Path.Combine(TestFiles.Folder(), "text.wav");
+            File.WriteAllText(file, "this is not a sound file at all");
+            uint avg, rate; ushort channels, bits; int bufferSize;
+            Assert.Equal(-1, new FileRead().Open(file, out avg, out channels, out rate, out bits, out bufferSize));
+        }
+    }
+}
