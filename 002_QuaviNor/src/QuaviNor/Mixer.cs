@@ -115,8 +115,8 @@ namespace QuaviNor
             // Passing the struct size tells winmm how much it may fill.
             waveOutGetDevCapsW(num, &woc, (UInt32)sizeof(tagWAVEOUTCAPSW));
             // woc lives on the stack, so the name is copied into a managed string before the
-            // method returns. PtrToStringAuto reads UTF-16 on Windows, matching the W call.
-            return Marshal.PtrToStringAuto((IntPtr)(&woc.szPname_32));
+            // method returns. PtrToStringUni reads UTF-16, matching the W call on every platform.
+            return Marshal.PtrToStringUni((IntPtr)(&woc.szPname_32));
         }
         public unsafe static uint MixerwaveInGetNumDevs()
         {
@@ -126,7 +126,7 @@ namespace QuaviNor
         {
             tagWAVEINCAPSW wic;
             waveInGetDevCapsW(num, &wic, (UInt32)sizeof(tagWAVEINCAPSW));
-            return Marshal.PtrToStringAuto((IntPtr)(&wic.szPname_32));
+            return Marshal.PtrToStringUni((IntPtr)(&wic.szPname_32));
         }
 
         public unsafe static uint MixerwaveInDeviceFormats(UInt32 num)
