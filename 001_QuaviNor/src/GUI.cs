@@ -179,7 +179,7 @@ namespace QuaviNor
         {
             if (step == 0)
             {
-                if (this.Name.Equals(string.Empty) || Email.Equals(string.Empty) || Key.Equals(string.Empty) || ProductCode.Equals(string.Empty))
+                if (sName.Equals(string.Empty) || Email.Equals(string.Empty) || Key.Equals(string.Empty) || ProductCode.Equals(string.Empty))
                     step = 3; else
                     step = 1;
             }

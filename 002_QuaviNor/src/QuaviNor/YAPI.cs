@@ -594,6 +594,9 @@ namespace QuaviNor
                     stream.Read(b, 0, b.Length);
                     stream.Close();
                 }
+                // Frees the connection; an unclosed answer keeps it, and later calls to the same
+                // server wait for it.
+                response.Close();
             }
             catch (Exception e)
             {
