@@ -32,7 +32,6 @@ namespace QuaviNor.Pipe
         {
             waitEvent = new AutoResetEvent(false);
             fsWatcher = new FileSystemWatcher();
-            fsWatcher.WaitForChanged(WatcherChangeTypes.Changed);
             fsWatcher.Changed+=new FileSystemEventHandler(fsWatcher_Changed);
 
             ReaderOrWriter = 0;
@@ -57,8 +56,12 @@ namespace QuaviNor.Pipe
             this.channel = channel;
             // Each pipe name and channel pair maps to its own file, named "<name>_<channel>_".
             PipeName = string.Format("{0}_{1}_",this.PipeName, channel);
-            Path = System.IO.Path.Combine(@"C:\USERS\devuser\pipe", PipeName);
-            fsWatcher.Path = Path;
+            // The pipe folder is the same for every process of this user, as the profiles' is.
+            string folder = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "QuaviNor", "pipe");
+            YAPI.YPathNotExitsThenCreateIt(folder);
+            Path = System.IO.Path.Combine(folder, PipeName);
+            // Only the reader has a watcher, and a watcher watches a folder.
+            if (fsWatcher != null) fsWatcher.Path = folder;
             writeBuffer = new byte[bufferLength];
             readBuffer = new byte[bufferLength];
             zeroBuffer = new byte[bufferLength];
