@@ -166,6 +166,12 @@ static uint64_t wav_duration(const wav_t *w)
     return w->wfx.nAvgBytesPerSec ? 10000000ULL * w->data_size / w->wfx.nAvgBytesPerSec : 0;
 }
 
+/* The position reached, in 100-ns units. */
+static int64_t wav_time(const wav_t *w)
+{
+    return w->wfx.nAvgBytesPerSec ? 10000000LL * w->pos / w->wfx.nAvgBytesPerSec : 0;
+}
+
 /* A time in 100-ns units as a byte offset of whole frames. */
 static uint32_t wav_bytes(const wav_t *w, uint64_t cns)
 {
@@ -251,7 +257,7 @@ EXPORT int32_t FileRead(uint8_t *buffer, int offset, int size)
 EXPORT void FileFillDataFunc2(uint8_t *buffer, int *size, int64_t *pos)
 {
     *size = wav_read(&read_wav, buffer, *size);
-    *pos = read_wav.wfx.nAvgBytesPerSec ? 10000000LL * read_wav.pos / read_wav.wfx.nAvgBytesPerSec : 0;
+    *pos = wav_time(&read_wav);
 }
 
 EXPORT void SeekPosition(int64_t cnsPos) { read_wav.pos = wav_bytes(&read_wav, (uint64_t)cnsPos); }
@@ -290,7 +296,7 @@ static void *play_thread(void *arg)
         }
         uint32_t left = player.end > player.wav.pos ? player.end - player.wav.pos : 0;
         int n = wav_read(&player.wav, buf, left < (uint32_t)block ? (int)left : block);
-        at = 10000000LL * player.wav.pos / player.wav.wfx.nAvgBytesPerSec;
+        at = wav_time(&player.wav);
         pthread_mutex_unlock(&player.lock);
         if (n <= 0)
             break;
@@ -347,7 +353,7 @@ EXPORT int64_t PlayerGetFileDuration(void) { return (int64_t)wav_duration(&playe
 EXPORT int64_t PlayerGetSampleTime(void)
 {
     pthread_mutex_lock(&player.lock);
-    int64_t t = player.wav.wfx.nAvgBytesPerSec ? 10000000LL * player.wav.pos / player.wav.wfx.nAvgBytesPerSec : 0;
+    int64_t t = wav_time(&player.wav);
     pthread_mutex_unlock(&player.lock);
     return t;
 }

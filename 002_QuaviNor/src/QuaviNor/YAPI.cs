@@ -607,14 +607,21 @@ namespace QuaviNor
         }
 
         /// <summary>
+        /// The licence server's address: the setting of the licence service.
+        /// </summary>
+        private static string LicenseServer
+        {
+            get { return QuaviNor.GUI.Properties.Settings.Default.QuaviNor_GUI_com_quavinor_license_license; }
+        }
+
+        /// <summary>
         /// The licence calls ask the licence server (the address setting of the licence service)
         /// through POHP and return its answer: 0 when the server can't be reached, 3 when it
         /// answered.
         /// </summary>
         public static int Validate(string email, string key, string productCode, string productVersion)
         {
-            return POHP(QuaviNor.GUI.Properties.Settings.Default.QuaviNor_GUI_com_quavinor_license_license,
-                string.Format("Validate\n{0}\n{1}\n{2}\n{3}", email, key, productCode, productVersion));
+            return POHP(LicenseServer, string.Format("Validate\n{0}\n{1}\n{2}\n{3}", email, key, productCode, productVersion));
         }
 
         /// <summary>
@@ -622,20 +629,17 @@ namespace QuaviNor
         /// </summary>
         public static int Trial(string email, string key, string productCode, string productVersion, ref string expiryDate)
         {
-            return POHP(QuaviNor.GUI.Properties.Settings.Default.QuaviNor_GUI_com_quavinor_license_license,
-                string.Format("Trial\n{0}\n{1}\n{2}\n{3}", email, key, productCode, productVersion));
+            return POHP(LicenseServer, string.Format("Trial\n{0}\n{1}\n{2}\n{3}", email, key, productCode, productVersion));
         }
 
         public static int GetLicense(string name, string email, string key, string productCode)
         {
-            return POHP(QuaviNor.GUI.Properties.Settings.Default.QuaviNor_GUI_com_quavinor_license_license,
-                string.Format("GetLicense\n{0}\n{1}\n{2}\n{3}", name, email, key, productCode));
+            return POHP(LicenseServer, string.Format("GetLicense\n{0}\n{1}\n{2}\n{3}", name, email, key, productCode));
         }
 
         public static int RequestTrialLicenseKey(string firstName, string lastName, string email, string productCode, string productVersion)
         {
-            return POHP(QuaviNor.GUI.Properties.Settings.Default.QuaviNor_GUI_com_quavinor_license_license,
-                string.Format("RequestTrialLicenseKey\n{0}\n{1}\n{2}\n{3}\n{4}", firstName, lastName, email, productCode, productVersion));
+            return POHP(LicenseServer, string.Format("RequestTrialLicenseKey\n{0}\n{1}\n{2}\n{3}\n{4}", firstName, lastName, email, productCode, productVersion));
         }
 
 
