@@ -1,4 +1,5 @@
 /* Stand-in for the sound device shared by libQuaviNor.Wave.so and libZenriNex.so: see device.h. */
+#include <errno.h>
 #include <pthread.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -54,7 +55,9 @@ void device_out_write(const uint8_t *buf, int len)
 void device_sleep_ms(int ms)
 {
     struct timespec ts = { ms / 1000, (ms % 1000) * 1000000L };
-    nanosleep(&ts, NULL);
+    /* Mono's signals cut a sleep short; the rest is slept again. */
+    while (nanosleep(&ts, &ts) == -1 && errno == EINTR)
+        ;
 }
 
 int device_block(int channels, int bits, int rate)

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Xunit;
 using QuaviNor;
@@ -35,10 +36,35 @@ namespace QuaviNor.Tests
             Assert.Equal(16, bits);
             Assert.Equal(176400u, avg);
             Assert.Equal(1000000UL, fr.GetFileDuration());
+            // Read in two halves into one buffer: each read converts only its own bytes.
             byte[] back = new byte[pcm.Length];
-            Assert.Equal(pcm.Length, fr.Read(back, 0, back.Length));
+            Assert.Equal(pcm.Length / 2, fr.Read(back, 0, pcm.Length / 2));
+            Assert.Equal(pcm.Length / 2, fr.Read(back, pcm.Length / 2, pcm.Length / 2));
             Assert.Equal(pcm, back);
             Assert.Equal(-1, fr.Read(back, 0, back.Length));
+            fr.Close();
+        }
+
+        [Fact]
+        public void EightBitAiffThroughTheWaveFormatOverloadLoopsBack()
+        {
+            byte[] unsigned8 = { 0, 27, 59, 128, 200, 255 };
+            string file = Path.Combine(TestFiles.Folder(), "eight.aif");
+            WAVEFORMATEX wfx = new WAVEFORMATEX { wFormatTag = 1, nChannels = 1, nSamplesPerSec = 8000, nAvgBytesPerSec = 8000, nBlockAlign = 1, wBitsPerSample = 8 };
+            FileWrite fw = new FileWrite();
+            fw.Open(file, ref wfx, 0);
+            fw.Write((byte[])unsigned8.Clone(), unsigned8.Length);
+            Assert.Equal(1, fw.Close());
+            Assert.Equal(new byte[] { 0x80, 0x9B, 0xBB }, File.ReadAllBytes(file).Skip(54).Take(3).ToArray());
+
+            FileRead fr = new FileRead();
+            uint avg, rate; ushort channels, bits; int bufferSize;
+            Assert.Equal(0, fr.Open(file, out avg, out channels, out rate, out bits, out bufferSize));
+            Assert.Equal(8, bits);
+            // Past the end LoopRead starts over, and every byte comes back unsigned.
+            byte[] back = new byte[9];
+            Assert.Equal(9, fr.LoopRead(back, 0, 9));
+            Assert.Equal(unsigned8.Concat(unsigned8.Take(3)).ToArray(), back);
             fr.Close();
         }
 
@@ -57,6 +83,17 @@ namespace QuaviNor.Tests
             Assert.Equal(samples.Length, a.ReadInt16(samples, 0, samples.Length));
             Assert.Equal(left, samples[0]);
             a.close();
+
+            // ReadDouble puts the samples into the caller's array at its offset.
+            double[] d1 = new double[4], d2 = new double[4];
+            QuaviNor.ZenriNex.AudioInputStream a2 = new QuaviNor.ZenriNex.AudioInputStream(file);
+            Assert.Equal(2, a2.ReadDouble(d1, 2, 2));
+            a2.close();
+            global::ZenriNex.AudioInputStream b2 = new global::ZenriNex.AudioInputStream(file);
+            Assert.Equal(2, b2.ReadDouble(d2, 2, 2));
+            b2.close();
+            Assert.Equal(new double[] { 0, 0, left, right }, d1);
+            Assert.Equal(d1, d2);
 
             global::ZenriNex.AudioInputStream b = global::ZenriNex.AudioSystem.getAudioInputStream(file);
             Assert.Equal(2, b.getFormat().getChannels());
@@ -90,17 +127,22 @@ namespace QuaviNor.Tests
         }
 
         [Fact]
-        public void OutputStreamsOfBothNamespacesWriteFiles()
+        public void AudioOutputStreamsOfBothNamespacesWriteFilesFromAnOffset()
         {
             byte[] pcm = TestFiles.Pcm16(100, 1);
             string folder = TestFiles.Folder();
             string f1 = Path.Combine(folder, "one.wav"), f2 = Path.Combine(folder, "two.aif");
 
-            QuaviNor.ZenriNex.OutputStream o1 = new QuaviNor.ZenriNex.OutputStream(new QuaviNor.ZenriNex.AudioFormat(16, 1, 8000, false), f1);
-            Assert.Equal(pcm.Length, o1.write(pcm));
+            QuaviNor.ZenriNex.AudioFormat format = new QuaviNor.ZenriNex.AudioFormat(16, 1, 8000, false);
+            QuaviNor.ZenriNex.AudioOutputStream o1 = new QuaviNor.ZenriNex.AudioOutputStream(format, f1);
+            Assert.Same(format, o1.getFormat());
+            Assert.Equal(60, o1.write(pcm, 0, 60));
+            Assert.Equal(pcm.Length - 60, o1.write(pcm, 60, pcm.Length - 60));
             o1.close();
-            global::ZenriNex.OutputStream o2 = new global::ZenriNex.OutputStream(new global::ZenriNex.AudioFormat(16, 1, 8000, false), f2);
-            o2.write((byte[])pcm.Clone(), 0, pcm.Length);
+            global::ZenriNex.AudioOutputStream o2 = new global::ZenriNex.AudioOutputStream(new global::ZenriNex.AudioFormat(16, 1, 8000, false), f2);
+            Assert.Equal(16, o2.getFormat().getSampleSizeInBits());
+            o2.write(pcm, 0, 60);
+            o2.write(pcm, 60, pcm.Length - 60);
             o2.close();
 
             foreach (string f in new string[] { f1, f2 })

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -96,9 +97,9 @@ namespace QuaviNor.Tests
             QuaviNor.ZenriNex.TargetDataLine line = new QuaviNor.ZenriNex.TargetDataLine();
             line.open(new QuaviNor.ZenriNex.AudioFormat(16, 2, 8000, false), 4096);
             line.start();
-            byte[] b = new byte[captured.Length];
-            Assert.Equal(b.Length, line.read(b, 0, b.Length));
-            Assert.Equal(captured, b);
+            byte[] b = new byte[captured.Length + 100];
+            Assert.Equal(captured.Length, line.read(b, 100, captured.Length));
+            Assert.Equal(new byte[100].Concat(captured), b);
             line.stop();
             Assert.Equal(-1, line.read(b, 0, b.Length));
             line.close();
@@ -107,12 +108,15 @@ namespace QuaviNor.Tests
         [Fact]
         public void ZenriNexLinesCaptureAndPlay()
         {
-            global::ZenriNex.AudioFormat format = new global::ZenriNex.AudioFormat(16, 2, 44100, false);
+            global::ZenriNex.AudioFormat format = new global::ZenriNex.AudioFormat(16, 2, 8000, false);
             global::ZenriNex.TargetDataLine input = new global::ZenriNex.TargetDataLine();
             input.open(format, 4096);
             input.start();
+            // 8100 bytes take about 0.25 s at 8000 Hz (0.05 s at 44100 Hz).
             byte[] b = new byte[captured.Length + 100];
+            Stopwatch watch = Stopwatch.StartNew();
             Assert.Equal(b.Length, input.read(b, 0, b.Length));
+            Assert.True(watch.ElapsedMilliseconds >= 150, watch.ElapsedMilliseconds + " ms");
             Assert.Equal(captured, Start(b, captured.Length));
             Assert.All(b.Skip(captured.Length), x => Assert.Equal(0, x));
             input.stop();

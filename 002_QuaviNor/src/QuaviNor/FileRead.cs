@@ -270,13 +270,7 @@ namespace QuaviNor
                         }
                         while (currentBytesToRead > 0);
 
-                        // AIFF samples are big-endian and 8-bit AIFF is signed, so they are
-                        // converted to the little-endian, unsigned layout of WAV. The whole buffer
-                        // is converted, not only the bytes just read.
-                        if (nBitsPerSample == 16)
-                            YAPI.SwapLittleBigStream(buffer);
-                        else if (nBitsPerSample == 8)
-                            YAPI.ConvertSignedUnsiged8Bit(buffer, false);
+                        AiffToWav(buffer, offset, totalRead);
                         break;
                 	        
                    	// The native decoder is read once and can return fewer bytes than asked for.
@@ -308,6 +302,19 @@ namespace QuaviNor
             }
 
             return (retVal);
+        }
+
+        // AIFF samples are big-endian and 8-bit AIFF is signed, so the count bytes just read at
+        // offset are converted to the little-endian, unsigned layout of WAV.
+        private void AiffToWav(Byte[] buffer, Int32 offset, Int32 count)
+        {
+            byte[] part = new byte[count];
+            Array.Copy(buffer, offset, part, 0, count);
+            if (nBitsPerSample == 16)
+                YAPI.SwapLittleBigStream(part);
+            else if (nBitsPerSample == 8)
+                YAPI.ConvertSignedUnsiged8Bit(part, false);
+            Array.Copy(part, 0, buffer, offset, count);
         }
 
         //---------------------------------
@@ -354,9 +361,7 @@ namespace QuaviNor
                             }		//	endif
                         }		//	end loop currentBytesToRead>0
 
-                        // Unlike Read, 8-bit AIFF data is not sign-converted here.
-                        if (nBitsPerSample == 16)
-                            YAPI.SwapLittleBigStream(buffer);
+                        AiffToWav(buffer, offset, totalRead);
                         break;
 
                    	case FileType.WMA:

@@ -170,6 +170,7 @@ namespace QuaviNor
 
         public void Open(string filename, ref WAVEFORMATEX wfx,uint bitrate)
 		{
+			this.wfx=wfx;
 			OpenFileName=filename;
 			// The format is chosen only from the file extension; an unmatched extension leaves the
 			// writer unopened, so Write ignores all data.

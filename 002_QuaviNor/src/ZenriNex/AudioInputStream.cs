@@ -148,7 +148,7 @@ namespace ZenriNex
             {
                 return ret;
             }
-            dd = QuaviNor.YAPI.Double2Byte(ddBefore, ddBefore.Length);
+            System.Array.Copy(QuaviNor.YAPI.Double2Byte(ddBefore, ddBefore.Length), ddoff, dd, ddoff, ret / 2);
             return ret / 2;
         }
         public int LoopRead(byte[] b, int off, int len)

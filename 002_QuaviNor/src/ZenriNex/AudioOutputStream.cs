@@ -1,7 +1,7 @@
 namespace ZenriNex
 {
     /// <summary>
-    /// Adds format and frame length accessors to OutputStream; nothing here sets them.
+    /// Adds format and frame length accessors to OutputStream; only the constructor sets the format.
     /// </summary>
     public class AudioOutputStream : OutputStream
     {
@@ -13,6 +13,10 @@ namespace ZenriNex
 
         protected int frameSize;
 
+        public AudioOutputStream(AudioFormat audioFormat, string file) : base(audioFormat, file)
+        {
+            format = audioFormat;
+        }
         public AudioFormat getFormat()
         {
             return format;

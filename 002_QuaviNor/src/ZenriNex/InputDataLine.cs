@@ -32,7 +32,7 @@ namespace ZenriNex
             int device = Native.GetDefaultInputDevice();
 
             //デバイスを開く
-            Native.InputLineOpen(device, ID, 44100, BitsPerSample, Channels, FrameSize, 44100, isBigEndian, bufferSize);
+            Native.InputLineOpen(device, ID, FrameRate, BitsPerSample, Channels, FrameSize, SampleRate, isBigEndian, bufferSize);
 
         }
         public void start()

@@ -43,9 +43,10 @@ namespace ZenriNex
         }
         public int write(byte[] b, int off, int len)
         {
-            // off is not passed on, so writing always starts at the beginning of b; len is
-            // reported as written.
-            outStream.Write(b, len);
+            // len is reported as written.
+            byte[] part = new byte[len];
+            Array.Copy(b, off, part, 0, len);
+            outStream.Write(part, len);
             return len;
         }
         public void reset()

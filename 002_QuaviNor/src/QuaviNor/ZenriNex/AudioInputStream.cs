@@ -164,7 +164,7 @@ namespace QuaviNor.ZenriNex
 			{
 				return ret;
 			}
-			dd=(YAPI.Double2Byte(xx,xx.Length));
+			System.Array.Copy(YAPI.Double2Byte(xx,xx.Length), ddoff, dd, ddoff, ret/2);
 			return ret/2;
 		}
 

@@ -1,8 +1,8 @@
 namespace QuaviNor.ZenriNex
 {
     /// <summary>
-    /// Adds format and frame counters to the file output stream; the fields are only read here,
-    /// never set.
+    /// Adds format and frame counters to the file output stream; the frame counters are only read
+    /// here, never set.
     /// </summary>
     public class AudioOutputStream : OutputStream
     {
@@ -32,6 +32,11 @@ namespace QuaviNor.ZenriNex
 
 
 	#region public Methonds
+
+		public AudioOutputStream(AudioFormat audioFormat, string file) : base(audioFormat, file)
+			{
+			format = audioFormat;
+			}
 
 		/// <summary>
 		/// Gets the AudioFormat.

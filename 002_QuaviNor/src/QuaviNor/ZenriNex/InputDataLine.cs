@@ -21,9 +21,11 @@ namespace QuaviNor.ZenriNex
 
 	public int read(byte[] b, int off, int len)
 		{
-		// Ignores off and len and fills b from its start; the return value is whatever readBLIO
-		// reports.
-		return recorder.readBLIO(b);
+		// The return value is whatever readBLIO reports.
+		byte[] part = new byte[len];
+		int ret = recorder.readBLIO(part);
+		if (ret > 0) System.Array.Copy(part, 0, b, off, ret);
+		return ret;
 		}
 		
 	public void stop()

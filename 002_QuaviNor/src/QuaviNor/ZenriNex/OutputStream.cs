@@ -55,9 +55,9 @@ namespace QuaviNor.ZenriNex
 
 	public int write(byte[] b, int off, int len)
 		{
-		// The off argument is ignored, so writing always begins at index 0 of b and covers len
-		// bytes.
-		outStream.Write(b, len);
+		byte[] part = new byte[len];
+		System.Array.Copy(b, off, part, 0, len);
+		outStream.Write(part, len);
 		return len;
 		}
 
