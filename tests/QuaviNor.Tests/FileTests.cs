@@ -202,6 +202,28 @@ namespace QuaviNor.Tests
         }
 
         [Fact]
+        public void WavWithAnOddSizedChunkBeforeDataReads()
+        {
+            byte[] pcm = TestFiles.Pcm16(10, 2);
+            byte[] fmt = Concat(YAPI.LittleStream((short)1), YAPI.LittleStream((short)2), YAPI.LittleStream(8000),
+                YAPI.LittleStream(32000), YAPI.LittleStream((short)4), YAPI.LittleStream((short)16));
+            string file = Path.Combine(TestFiles.Folder(), "odd.wav");
+            // The three-byte LIST chunk is followed by a pad byte.
+            File.WriteAllBytes(file, Concat(Encoding.ASCII.GetBytes("RIFF"), new byte[4], Encoding.ASCII.GetBytes("WAVEfmt "),
+                YAPI.LittleStream(fmt.Length), fmt, Encoding.ASCII.GetBytes("LIST"), YAPI.LittleStream(3), new byte[4],
+                Encoding.ASCII.GetBytes("data"), YAPI.LittleStream(pcm.Length), pcm));
+
+            FileRead fr = new FileRead();
+            uint avg, rate; ushort channels, bits; int bufferSize;
+            Assert.Equal(0, fr.Open(file, out avg, out channels, out rate, out bits, out bufferSize));
+            Assert.Equal(12500UL, fr.GetFileDuration());
+            byte[] back = new byte[pcm.Length];
+            Assert.Equal(pcm.Length, fr.Read(back, 0, back.Length));
+            Assert.Equal(pcm, back);
+            fr.Close();
+        }
+
+        [Fact]
         public void FileThatIsNotRiffIsRefused()
         {
             string file = Path.Combine(TestFiles.Folder(), "text.wav");

@@ -23,6 +23,9 @@ namespace QuaviNor.Tests
             Assert.Equal(new byte[] { 0x12, 0x34 }, YAPI.BigStream((short)0x1234));
             Assert.Equal(-2, YAPI.BigStreamShort(new byte[] { 0xFF, 0xFE }));
             Assert.Equal(0x01020304, YAPI.BigStreamInt(YAPI.BigStream(0x01020304)));
+            Assert.Equal(new byte[] { 0x34, 0x12 }, YAPI.LittleStream((short)0x1234));
+            Assert.Equal(new byte[] { 4, 3, 2, 1 }, YAPI.LittleStream(0x01020304));
+            Assert.Equal(new byte[] { 8, 7, 6, 5, 4, 3, 2, 1 }, YAPI.LittleStream(0x0102030405060708L));
             byte[] b = { 1, 2, 3, 4 };
             YAPI.SwapLittleBigStream(b);
             Assert.Equal(new byte[] { 2, 1, 4, 3 }, b);
@@ -40,16 +43,20 @@ namespace QuaviNor.Tests
             Assert.Equal(new byte[] { 127, 0 }, eight);
             byte[] sixteen = YAPI.ByteStreamBitSizeConvert_16_8_to_8_16(new byte[] { 128 }, 8, 16, false);
             Assert.Equal(new byte[] { 0, 0 }, sixteen);
+            // Signed 8-bit -128 and -1 stay negative.
+            Assert.Equal(new byte[] { 0x01, 0x80, 0x01, 0xFF }, YAPI.ByteStreamBitSizeConvert_16_8_to_8_16(new byte[] { 0x80, 0xFF }, 8, 16, true));
 
             byte[] mono = { 0x10, 0x20 };
             Assert.Equal(new byte[] { 0x10, 0x20, 0x10, 0x20 }, YAPI.ByteStreamMonoStereoConvert(mono, 1, 16, 2, false));
             Assert.Equal(new byte[] { 150 }, YAPI.ByteStreamMonoStereoConvert(new byte[] { 100, 200 }, 2, 8, 1, false));
+            Assert.Equal(new byte[] { 0, 0xFE }, YAPI.ByteStreamMonoStereoConvert(new byte[] { 0xFF, 1, 0xFD, 0xFF }, 2, 8, 1, true));
         }
 
         [Fact]
         public void FindChunkAndSearchChunk()
         {
-            byte[] riff = Encoding.ASCII.GetBytes("RIFF\0\0\0\0WAVEjunk\x04\0\0\0abcddata\x02\0\0\0xy");
+            // A chunk of odd size is followed by a pad byte.
+            byte[] riff = Encoding.ASCII.GetBytes("RIFF\0\0\0\0WAVEjunk\x03\0\0\0abc\0data\x02\0\0\0xy");
             BinaryReader br = new BinaryReader(new MemoryStream(riff));
             Assert.True(YAPI.FindChunk(br, Encoding.ASCII.GetBytes("data"), false));
             Assert.Equal(2, br.ReadInt32());
@@ -59,6 +66,9 @@ namespace QuaviNor.Tests
             Assert.True(YAPI.SearchChunk(br, Encoding.ASCII.GetBytes("cVIS")));
             Assert.Equal('y', br.ReadChar());
             Assert.False(YAPI.SearchChunk(br, Encoding.ASCII.GetBytes("cVIS")));
+            // A partial match gives its bytes back.
+            Assert.True(YAPI.SearchChunk(new BinaryReader(new MemoryStream(Encoding.ASCII.GetBytes("ccVIS"))), Encoding.ASCII.GetBytes("cVIS")));
+            Assert.True(YAPI.SearchChunk(new BinaryReader(new MemoryStream(Encoding.ASCII.GetBytes("xdadata!"))), Encoding.ASCII.GetBytes("data")));
         }
 
         [Fact]

@@ -141,9 +141,10 @@ namespace QuaviNor
             return stream;
         }
 
-        public static byte[] LittleStream(short n) { return null; }
-        public static byte[] LittleStream(int n) { return null; }
-        public static byte[] LittleStream(long n) { return null; }
+        // Least significant byte first: the BigStream bytes in reverse order.
+        public static byte[] LittleStream(short n) { byte[] stream = BigStream(n); Array.Reverse(stream); return stream; }
+        public static byte[] LittleStream(int n) { byte[] stream = BigStream(n); Array.Reverse(stream); return stream; }
+        public static byte[] LittleStream(long n) { byte[] stream = BigStream(n); Array.Reverse(stream); return stream; }
 
 
         public static void SwapLittleBigStream(byte[] ins, byte[] outs)
@@ -266,9 +267,9 @@ namespace QuaviNor
                     else
                         bytesize = br.ReadInt32();
 
-                    // Skips the chunk body using the size just read. The stream is then left
-                    // positioned just after the matched ID.
-                    br.BaseStream.Seek(bytesize, SeekOrigin.Current);
+                    // Skips the chunk body using the size just read, and the pad byte that follows
+                    // an odd size. The stream is then left positioned just after the matched ID.
+                    br.BaseStream.Seek(bytesize + (bytesize & 1), SeekOrigin.Current);
                 }
             }
             catch (System.IO.IOException e) { }
@@ -304,6 +305,7 @@ namespace QuaviNor
                             b = true;
                             break;
                         }
+                        bq.Write(temp, 1, temp.Length - 1);//return forward the bytes
                     }
                     else
                     {
@@ -364,7 +366,7 @@ namespace QuaviNor
                 double sample = 0;
                 for (int n = 0; n < ins.Length; n++)
                 {
-                    sample = ins[n];
+                    sample = bSigned8bit ? (sbyte)ins[n] : (int)ins[n];
                     if (bSigned8bit)
                         sample /= 128;
                     else
@@ -415,9 +417,9 @@ namespace QuaviNor
                     // Averages each left/right pair of 8-bit samples, so 100 and 200 give 150.
                     for (int n = 0; n < output.Length; n++)
                     {
-                        sample = ins[2 * n];
-                        sample = (sample + ins[2 * n + 1]) / 2;
-                        output[n] = (byte)sample;
+                        sample = bSigned8bit ? (sbyte)ins[2 * n] : (int)ins[2 * n];
+                        sample = (sample + (bSigned8bit ? (sbyte)ins[2 * n + 1] : (int)ins[2 * n + 1])) / 2;
+                        output[n] = (byte)(int)sample;
                     }
                 }
                 return output;
