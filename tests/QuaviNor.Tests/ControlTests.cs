@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -181,7 +182,7 @@ namespace QuaviNor.Tests
         }
 
         [Fact]
-        public void YMessageBoxIsTopMostAndClosesOnOK()
+        public void YMessageBoxIsTopMostShowsTheWholeMessageAndClosesOnOK()
         {
             string caption = null, message = null;
             bool topMost = false;
@@ -199,6 +200,28 @@ namespace QuaviNor.Tests
             Assert.Equal("QuaviNor", caption);
             Assert.Equal("Recording saved.", message);
             Assert.True(topMost);
+
+            // A long message wraps to several lines: the label is tall enough for all of them,
+            // above the OK button and inside the box.
+            int line = 0, wrapped = 0, height = 0, bottom = 0, okTop = 0, client = 0;
+            using (Dialogs d = new Dialogs().When<FormMsgBox>(f =>
+            {
+                Label label = Dialogs.Find<Label>(f, "labelMsg");
+                line = label.Font.Height;
+                wrapped = label.GetPreferredSize(new Size(label.Width, 0)).Height;
+                height = label.Height;
+                bottom = label.Bottom;
+                okTop = Dialogs.Find<Button>(f, "buttonOK").Top;
+                client = f.ClientSize.Height;
+                Dialogs.Click(f, "buttonOK");
+            }))
+            {
+                YMessageBox.Show(string.Join(" ", Enumerable.Repeat("The take could not be saved to the folder you chose.", 4)), "QuaviNor");
+                Assert.True(d.Done);
+            }
+            Assert.True(wrapped >= 3 * line, wrapped + " < 3 lines of " + line);
+            Assert.True(height >= wrapped, height + " < " + wrapped);
+            Assert.True(bottom <= okTop && bottom <= client);
         }
     }
 }

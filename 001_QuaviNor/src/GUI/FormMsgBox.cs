@@ -30,7 +30,7 @@ namespace QuaviNor.GUI
             // 
             // labelMsg
             // 
-            this.labelMsg.AutoSize = true;
+            this.labelMsg.AutoSize = false;
             this.labelMsg.Location = new Point(12, 20);
             this.labelMsg.MaximumSize = new Size(334, 0);
             this.labelMsg.Name = "labelMsg";
@@ -70,6 +70,11 @@ namespace QuaviNor.GUI
         {
             InitializeComponent();
             labelMsg.Text = msg;
+            // The label takes the size of its wrapped text and the form grows by as much, so the
+            // OK button, anchored to the bottom, stays below the whole message.
+            int height = labelMsg.Height;
+            labelMsg.Size = labelMsg.GetPreferredSize(labelMsg.MaximumSize);
+            ClientSize = new Size(ClientSize.Width, ClientSize.Height + labelMsg.Height - height);
             Text = title;
         }
     }
