@@ -102,6 +102,7 @@ namespace QuaviNor.Tests
             byte[] bytes = new byte[pcm.Length];
             Assert.Equal(pcm.Length, b.read(bytes));
             Assert.Equal(pcm, bytes);
+            Assert.Equal(-1, b.read());
             b.close();
 
             // The mono streams average left and right.
@@ -113,6 +114,12 @@ namespace QuaviNor.Tests
             Assert.Equal((short)((left + right) / 2), mono1[0]);
             Assert.Equal(mono1, mono2);
             Assert.Equal(1, m2.getFormat().getChannels());
+            // At the end of the data both give -1, as their stereo reads do.
+            short[] rest = new short[800];
+            Assert.Equal(790, m1.ReadInt16Mono(rest, 0, 800));
+            Assert.Equal(790, m2.ReadInt16Mono(rest, 0, 800));
+            Assert.Equal(-1, m1.ReadInt16Mono(rest, 0, 800));
+            Assert.Equal(-1, m2.ReadInt16Mono(rest, 0, 800));
             m1.close();
             m2.close();
 
@@ -202,25 +209,68 @@ namespace QuaviNor.Tests
         }
 
         [Fact]
-        public void WavWithAnOddSizedChunkBeforeDataReads()
+        public void WavWithOtherChunksReadsOnlyItsData()
         {
             byte[] pcm = TestFiles.Pcm16(10, 2);
             byte[] fmt = Concat(YAPI.LittleStream((short)1), YAPI.LittleStream((short)2), YAPI.LittleStream(8000),
                 YAPI.LittleStream(32000), YAPI.LittleStream((short)4), YAPI.LittleStream((short)16));
             string file = Path.Combine(TestFiles.Folder(), "odd.wav");
-            // The three-byte LIST chunk is followed by a pad byte.
+            // The three-byte LIST chunk is followed by a pad byte; another chunk follows the data.
             File.WriteAllBytes(file, Concat(Encoding.ASCII.GetBytes("RIFF"), new byte[4], Encoding.ASCII.GetBytes("WAVEfmt "),
                 YAPI.LittleStream(fmt.Length), fmt, Encoding.ASCII.GetBytes("LIST"), YAPI.LittleStream(3), new byte[4],
-                Encoding.ASCII.GetBytes("data"), YAPI.LittleStream(pcm.Length), pcm));
+                Encoding.ASCII.GetBytes("data"), YAPI.LittleStream(pcm.Length), pcm, Encoding.ASCII.GetBytes("LIST"), YAPI.LittleStream(4), new byte[4]));
 
             FileRead fr = new FileRead();
             uint avg, rate; ushort channels, bits; int bufferSize;
             Assert.Equal(0, fr.Open(file, out avg, out channels, out rate, out bits, out bufferSize));
             Assert.Equal(12500UL, fr.GetFileDuration());
-            byte[] back = new byte[pcm.Length];
+            byte[] back = new byte[pcm.Length + 12];
             Assert.Equal(pcm.Length, fr.Read(back, 0, back.Length));
-            Assert.Equal(pcm, back);
+            Assert.Equal(pcm, back.Take(pcm.Length).ToArray());
+            Assert.Equal(-1, fr.Read(back, 0, back.Length));
+            // LoopRead wraps at the end of the data too.
+            Assert.Equal(back.Length, fr.LoopRead(back, 0, back.Length));
+            Assert.Equal(pcm.Concat(pcm.Take(12)).ToArray(), back);
             fr.Close();
+        }
+
+        [Fact]
+        public void EmptyDataLoopsGiveNothingInsteadOfSpinning()
+        {
+            string file = Write("empty.wav", new byte[0], 1, 8000);
+            System.Threading.Tasks.Task<int[]> reads = System.Threading.Tasks.Task.Run(() =>
+            {
+                FileRead fr = new FileRead();
+                uint avg, rate; ushort channels, bits; int bufferSize;
+                fr.Open(file, out avg, out channels, out rate, out bits, out bufferSize);
+                short[] dd = new short[8];
+                return new int[] { fr.LoopRead(new byte[8], 0, 8),
+                    new global::ZenriNex.AudioInputMono16Stream(file).LoopReadInt16(dd, 0, 8),
+                    new global::ZenriNex.AudioInputStream(file).LoopReadInt16(dd, 0, 8),
+                    new QuaviNor.ZenriNex.AudioInputMono16Stream(file).LoopReadInt16(dd, 0, 8),
+                    new QuaviNor.ZenriNex.AudioInputStream(file).LoopReadInt16(dd, 0, 8) };
+            });
+            Assert.True(reads.Wait(5000));
+            Assert.Equal(new int[] { 0, -1, -1, -1, -1 }, reads.Result);
+        }
+
+        [Fact]
+        public void EightBitSamplesReadAsCentredSixteenBit()
+        {
+            string file = Path.Combine(TestFiles.Folder(), "eight.wav");
+            FileWrite fw = new FileWrite();
+            fw.Open(file, 1, 8000, 8, 0);
+            fw.Write(new byte[] { 0, 128, 255 }, 3);
+            fw.Close();
+            short[] centred = { -32768, 0, 32512 };
+
+            short[] a = new short[3], b = new short[3], c = new short[3];
+            Assert.Equal(3, new global::ZenriNex.AudioInputMono16Stream(file).ReadInt16(a, 0, 3));
+            Assert.Equal(3, new QuaviNor.ZenriNex.AudioInputMono16Stream(file).ReadInt16Mono(b, 0, 3));
+            Assert.Equal(3, new QuaviNor.ZenriNex.AudioInputMono16Stream(file).LoopReadInt16(c, 0, 3));
+            Assert.Equal(centred, a);
+            Assert.Equal(centred, b);
+            Assert.Equal(centred, c);
         }
 
         [Fact]
@@ -230,6 +280,8 @@ namespace QuaviNor.Tests
             File.WriteAllText(file, "this is not a sound file at all");
             uint avg, rate; ushort channels, bits; int bufferSize;
             Assert.Equal(-1, new FileRead().Open(file, out avg, out channels, out rate, out bits, out bufferSize));
+            // The native decoder's failure too.
+            Assert.Equal(-1, new FileRead().Open(file + ".mp3", out avg, out channels, out rate, out bits, out bufferSize));
         }
     }
 }

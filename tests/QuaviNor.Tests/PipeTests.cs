@@ -20,11 +20,11 @@ namespace QuaviNor.Tests
         }
 
         /// <summary>
-        /// A message fills a whole slot; its first two bytes are the pipe's.
+        /// A message of the given length; its first two bytes are the pipe's.
         /// </summary>
-        static byte[] Message(string text)
+        static byte[] Message(string text, int length = 100000)
         {
-            byte[] message = new byte[100000];
+            byte[] message = new byte[length];
             Encoding.ASCII.GetBytes(text).CopyTo(message, 2);
             return message;
         }
@@ -40,18 +40,24 @@ namespace QuaviNor.Tests
 
             writer.WriteQue(Message("first"));
             writer.WriteQue(Message("second"));
+            // Shorter and longer than a slot: the reader gets each in a slot of its own.
+            writer.WriteQue(Message("third", 7));
+            writer.WriteQue(Message("fourth", 100010));
             DateTime until = DateTime.Now.AddSeconds(10);
-            while (DateTime.Now < until && receiver.Received.Count < 2)
+            while (DateTime.Now < until && receiver.Received.Count < 4)
                 Thread.Sleep(20);
             Thread.Sleep(200);
 
             lock (receiver.Received)
             {
-                Assert.Equal(2, receiver.Received.Count);
+                Assert.Equal(4, receiver.Received.Count);
                 Assert.Equal(Message("first").Length, receiver.Received[0].Length);
                 Assert.Equal("first", Encoding.ASCII.GetString(receiver.Received[0], 2, 5));
                 Assert.Equal("second", Encoding.ASCII.GetString(receiver.Received[1], 2, 6));
                 Assert.Equal(new byte[] { 11, 3 }, new byte[] { receiver.Received[1][0], receiver.Received[1][1] });
+                Assert.Equal("third", Encoding.ASCII.GetString(receiver.Received[2], 2, 5));
+                Assert.Equal(0, receiver.Received[2][7]);
+                Assert.Equal("fourth", Encoding.ASCII.GetString(receiver.Received[3], 2, 6));
             }
             Assert.Empty(other.Received);
         }

@@ -92,6 +92,26 @@ namespace QuaviNor.Tests
         }
 
         [Fact]
+        public void RecordersStoppedRightAfterStartEndAtOnce()
+        {
+            YProfile profile = new YProfile("SoundTests");
+            ManualResetEvent recorded = new ManualResetEvent(false), done = new ManualResetEvent(false);
+            profile.Notify_DoneEvent += (s, e) => recorded.Set();
+            string file = Path.Combine(folder, "none.wav");
+            YRecord record = new YRecord(profile, new QuaviNor.ZenriNex.AudioFormat(16, 2, 8000, false), file);
+            record.Start();
+            record.Stop();
+            Assert.True(recorded.WaitOne(5000));
+            Assert.Equal(0, new global::ZenriNex.AudioInputStream(file).getStreamLength());
+
+            QuaviNorRecorder recorder = new QuaviNorRecorder(profile, new QuaviNor.ZenriNex.AudioFormat(16, 2, 8000, false));
+            recorder.Notify_DoneEvent += (s, e) => done.Set();
+            recorder.Start();
+            recorder.Stop();
+            Assert.True(done.WaitOne(5000));
+        }
+
+        [Fact]
         public void QuaviNorZenriNexTargetDataLineReadsUntilStopped()
         {
             QuaviNor.ZenriNex.TargetDataLine line = new QuaviNor.ZenriNex.TargetDataLine();
@@ -205,7 +225,7 @@ namespace QuaviNor.Tests
             WAVEFORMATEX wfx = new WAVEFORMATEX { wFormatTag = 1, nChannels = 2, nSamplesPerSec = 8000, nAvgBytesPerSec = 32000, nBlockAlign = 4, wBitsPerSample = 16 };
 
             WaveOutWrite wave = new WaveOutWrite();
-            wave.Open(0, ref wfx);
+            Assert.Equal(0, wave.Open(0, ref wfx));
             wave.SetBufferCounter(0);
             wave.Write(a, a.Length);
             wave.Pause();
@@ -217,7 +237,7 @@ namespace QuaviNor.Tests
             wave.Close();
 
             WaveFileWrite fileWrite = new WaveFileWrite();
-            fileWrite.Open(0, ref wfx);
+            Assert.Equal(0, fileWrite.Open(0, ref wfx));
             fileWrite.Write(c, c.Length);
             fileWrite.Close();
             Assert.Equal(a.Concat(b).Concat(c).ToArray(), Played());

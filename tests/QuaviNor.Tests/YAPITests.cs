@@ -8,6 +8,21 @@ namespace QuaviNor.Tests
 {
     public class YAPITests
     {
+        class Worker : YThread
+        {
+            public readonly System.Threading.ManualResetEvent Ran = new System.Threading.ManualResetEvent(false);
+
+            public override void run() { Ran.Set(); }
+        }
+
+        [Fact]
+        public void YThreadRunsTheRunOfItsSubclass()
+        {
+            Worker worker = new Worker();
+            worker.start();
+            Assert.True(worker.Ran.WaitOne(5000));
+        }
+
         [Fact]
         public void IeeeExtendedRoundTripsTheSampleRate()
         {

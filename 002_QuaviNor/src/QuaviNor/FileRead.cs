@@ -181,13 +181,15 @@ namespace QuaviNor
                 fileType = FileType.WMA;
                 WAVEFORMATEX wfx;
                 UInt32 bufferSize = 1024;
-                // The return value of the native open is ignored, so this path always returns 0.
-                YFile.FileReadOpenWMAMP3File(filename, out wfx, out bufferSize);
+                // The native open gives 0 on success, as this method does.
+                Int32 opened = YFile.FileReadOpenWMAMP3File(filename, out wfx, out bufferSize);
                 nAvgBytesPerSec = wfx.nAvgBytesPerSec;
                 nChannels = wfx.nChannels;
                 nSamplesPerSec = wfx.nSamplesPerSec;
                 wBitsPerSample = wfx.wBitsPerSample;
                 BufferSize = (Int32)bufferSize;
+                if (opened != 0)
+                    return -1;
             }
 
             return 0;
@@ -247,7 +249,8 @@ namespace QuaviNor
                 {
                     case FileType.WAV:
                         // Loops because one stream read may return fewer bytes than asked for; it
-                        // stops early at end of file.
+                        // stops early at the end of the data chunk.
+                        currentBytesToRead = DataLeft(length);
                         do
                         {
                             bytesRead = br.Read(buffer, offset+totalRead, currentBytesToRead);
@@ -260,6 +263,7 @@ namespace QuaviNor
                         break;
 
                     case FileType.AIFF:
+                        currentBytesToRead = DataLeft(length);
                         do
                         {
                             bytesRead = br.Read(buffer, offset + totalRead, currentBytesToRead);
@@ -304,6 +308,14 @@ namespace QuaviNor
             return (retVal);
         }
 
+        // The bytes of the data chunk that are still to read, at most length: what follows the
+        // chunk is not sound.
+        private Int32 DataLeft(Int32 length)
+        {
+            UInt64 done = (UInt64)(br.BaseStream.Position - FileDataLocation);
+            return done >= dataSize ? 0 : (Int32)Math.Min((UInt64)length, dataSize - done);
+        }
+
         // AIFF samples are big-endian and 8-bit AIFF is signed, so the count bytes just read at
         // offset are converted to the little-endian, unsigned layout of WAV.
         private void AiffToWav(Byte[] buffer, Int32 offset, Int32 count)
@@ -333,12 +345,14 @@ namespace QuaviNor
                     case FileType.WAV:
                         while (currentBytesToRead > 0)
                         {
-                            bytesRead = br.Read(buffer, offset + totalRead, currentBytesToRead);
+                            bytesRead = br.Read(buffer, offset + totalRead, DataLeft(currentBytesToRead));
                             if (bytesRead != 0)
                             {		// we have still to read
                                 totalRead += bytesRead;
                                 currentBytesToRead -= bytesRead;
                             }
+                            else if (br.BaseStream.Position == FileDataLocation)
+                                break;		// no data to loop over
                             else
                             {
                                 br.BaseStream.Position = FileDataLocation;
@@ -349,12 +363,14 @@ namespace QuaviNor
                     case FileType.AIFF:
                         while (currentBytesToRead > 0)
                         {
-                            bytesRead = br.Read(buffer, offset + totalRead, currentBytesToRead);
+                            bytesRead = br.Read(buffer, offset + totalRead, DataLeft(currentBytesToRead));
                             if (bytesRead != 0)
                             {		// we have still to read
                                 totalRead += bytesRead;
                                 currentBytesToRead -= bytesRead;
                             }
+                            else if (br.BaseStream.Position == FileDataLocation)
+                                break;		// no data to loop over
                             else
                             {
                                 br.BaseStream.Position = FileDataLocation;

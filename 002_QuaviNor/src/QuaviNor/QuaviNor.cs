@@ -59,13 +59,13 @@ namespace QuaviNor
 
         #region *===Stop===
         /// <summary>
-        /// Stop can be called only after Run has created the recorder on the worker thread; before
-        /// that the field is still null.
+        /// Before Run has created the recorder on the worker thread, the flag alone ends the loop
+        /// at once.
         /// </summary>
         public void Stop()
 		{
 			stop=true;
-			recorder.stop();
+			if (recorder != null) recorder.stop();
 		}
         #endregion
 
@@ -91,8 +91,9 @@ namespace QuaviNor
 			recorder.start();
 			CallBackParam cbp;
 			cbp=new CallBackParam();
-			// The loop ends only when readBLIO returns -1; a zero-length read just loops again.
-			while(Length != -1)
+			// The loop ends on the stop flag or when readBLIO returns -1; a zero-length read just
+			// loops again.
+			while(!stop && Length != -1)
 			{
 				Length=recorder.readBLIO(abTempBuffer);
 				if (Length > 0 && Notify_DataEvent != null)

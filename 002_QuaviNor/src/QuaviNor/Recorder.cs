@@ -71,7 +71,8 @@ namespace QuaviNor
         {
             bStarted = false;
             bStopped = true;
-            lineIn.stop();
+            // A stop that comes before open has no line to stop yet.
+            if (lineIn != null) lineIn.stop();
         }
 
         public void close()

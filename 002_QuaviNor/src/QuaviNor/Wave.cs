@@ -25,7 +25,7 @@ namespace QuaviNor
 		#endregion
 
 		/// <summary>
-		/// The native return value is not checked by either wrapper class.
+		/// Both wrapper classes hand the native return value on to their caller.
 		/// </summary>
 		[DllImport(dll)]
 		public static extern int WaveWrite_Open(uint id, ref WAVEFORMATEX wfx);

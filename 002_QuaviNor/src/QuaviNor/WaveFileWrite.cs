@@ -9,9 +9,9 @@ namespace QuaviNor
 		/// This shares the native WaveWrite session with WaveOutWrite, so only one of the two can
 		/// be open at a time.
 		/// </summary>
-		public void Open(uint deviceID, ref WAVEFORMATEX wfx)
+		public int Open(uint deviceID, ref WAVEFORMATEX wfx)
 		{
-			Wave.WaveWrite_Open(deviceID, ref wfx);
+			return Wave.WaveWrite_Open(deviceID, ref wfx);
 		}
 
 		public void Write(byte[] data, int size)

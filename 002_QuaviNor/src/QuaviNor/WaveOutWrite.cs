@@ -6,12 +6,11 @@ namespace QuaviNor
 	public class WaveOutWrite
 	{
 		/// <summary>
-		/// The return code from the native open is dropped, so a failed open is not reported to the
-		/// caller.
+		/// Returns the code of the native open, so a failed open is reported to the caller.
 		/// </summary>
-		public void Open(uint deviceID, ref WAVEFORMATEX wfx)
+		public int Open(uint deviceID, ref WAVEFORMATEX wfx)
 		{
-			Wave.WaveWrite_Open(deviceID, ref wfx);
+			return Wave.WaveWrite_Open(deviceID, ref wfx);
 		}
 		public void UpdateDevice(uint deviceID)
 		{

@@ -164,7 +164,8 @@ namespace QuaviNor
 
         public static void SwapLittleBigStream(byte[] buffer)
         {
-            byte[] swap = new byte[buffer.Length];
+            // Starts as a copy, so the last byte of an odd length stays as it is.
+            byte[] swap = (byte[])buffer.Clone();
             SwapLittleBigStream(buffer, swap);
             Array.Copy(swap, buffer, buffer.Length);
         }

@@ -3,6 +3,8 @@ namespace QuaviNor
 	public sealed class YLineIn
 	{
 		private bool bRunning;
+		// Kept while the native stream may call it.
+		private QuaviNor.CALLBACKBUFFER dgWaveInData;
     #region public void()
     public YLineIn ()
         {
@@ -40,7 +42,8 @@ namespace QuaviNor
 		
 	public void SetCallbackFunction(QuaviNor.CALLBACKBUFFER dgWaveInData)
 		{
-		// The delegate is passed to native code, so it must stay referenced while the stream runs.
+		// The delegate is passed to native code, so the field keeps it referenced while the stream runs.
+		this.dgWaveInData = dgWaveInData;
 		NativeSound.InputStreamDataCallBack(dgWaveInData);
 		}
 

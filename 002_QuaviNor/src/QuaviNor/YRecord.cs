@@ -100,10 +100,9 @@ namespace QuaviNor
 		{
 			if (stop)
 				return ;
-			// Stop must come after Start's thread has created the recorder, otherwise the recorder
-			// is still null.
+			// Before Start's thread has created the recorder, the flag alone ends the loop at once.
 			stop = true;
-            recorder.stop();
+            if (recorder != null) recorder.stop();
         }
 	}
 }

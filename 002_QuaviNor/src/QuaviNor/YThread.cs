@@ -13,7 +13,7 @@ namespace QuaviNor
             thread.IsBackground = true;
         }
 
-        public void run() { }
+        public virtual void run() { }
 
         public void SetBackground(bool b)
         {

@@ -72,9 +72,8 @@ namespace ZenriNex
         public int read()
         {
             byte[] one = new byte[1];
-            read(one);
-
-            return one[0];
+            // -1 at end of data, as the reader gives.
+            return read(one) == -1 ? -1 : one[0];
         }
         public int read(byte[] b)
         {
@@ -98,15 +97,15 @@ namespace ZenriNex
             {
                 Int16[] ddBfr = new Int16[samples * 2];
                 int ret = ReadInt16(ddBfr, 0, samples * 2);
-                for (int i = 0; i < samples; i++)
+                // Only the pairs read are mixed.
+                for (int i = 0; i < ret / 2; i++)
                 {
                     // The sum is taken as int before halving, so two full-scale values such as
                     // 32767 + 32767 do not overflow before the divide.
                     dd[i + off] = (Int16)((ddBfr[2 * i] + ddBfr[2 * i + 1]) / 2);
                 }
-                // The interleaved count is halved to give mono samples; -1 from ReadInt16 becomes
-                // 0 here.
-                return ret / 2;
+                // The interleaved count is halved to give mono samples; -1 from ReadInt16 stays -1.
+                return ret == -1 ? -1 : ret / 2;
             }
             else
             {
@@ -124,7 +123,7 @@ namespace ZenriNex
                 {
                     dd[i / 2 + off] = (Int16)((ddBfr[i] + ddBfr[i + 1]) / 2);
                 }
-                return ret / 2;
+                return ret == -1 ? -1 : ret / 2;
             }
             else
             {
@@ -163,9 +162,8 @@ namespace ZenriNex
                 }
                 if (wfx.wBitsPerSample == 8)
                 {
-                    // An 8-bit byte is copied as its unsigned value 0 to 255, without any
-                    // rescaling.
-                    dd[i + off] = ddBefore[i];
+                    // An unsigned 8-bit byte is centred on 128 and scaled to the 16-bit range.
+                    dd[i + off] = (Int16)((ddBefore[i] - 128) << 8);
                 }
             }
             if (oldret == 0) return -1;
@@ -184,12 +182,13 @@ namespace ZenriNex
 
             int ret = 0; int oldret = 0; int readableByte = len;
             // Loops until the full byte count is gathered, relying on the looping reader to wrap
-            // at end of file.
+            // at end of file; it gives nothing only when there is no data.
             while (readableByte > 0)
             {
-                ret = fileReader.LoopRead(ddBefore, oldret, readableByte);
+                ret = fileReader.LoopRead(ddBefore, oldret, readableByte); if (ret <= 0) break;
                 oldret = oldret + ret; readableByte = readableByte - ret;
             }
+            if (oldret == 0) return -1;
 
             for (int i = 0; i < samples; i++)
             {
@@ -199,7 +198,7 @@ namespace ZenriNex
                 }
                 if (wfx.wBitsPerSample == 8)
                 {
-                    dd[i + off] = ddBefore[i];
+                    dd[i + off] = (Int16)((ddBefore[i] - 128) << 8);
                 }
             }
             return samples;

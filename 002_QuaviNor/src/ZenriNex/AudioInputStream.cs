@@ -100,9 +100,8 @@ namespace ZenriNex
         public int read()
         {
             byte[] one = new byte[1];
-            read(one);
-
-            return one[0];
+            // -1 at end of data, as the reader gives.
+            return read(one) == -1 ? -1 : one[0];
         }
         public int read(byte[] b)
         {
@@ -156,8 +155,8 @@ namespace ZenriNex
             return fileReader.LoopRead(b, off, len);
         }
         /// <summary>
-        /// The looping reader has no end-of-file case here, so len samples are always returned and
-        /// a read of 0 would keep this loop spinning.
+        /// The looping reader wraps at end of file, so len samples are returned; -1 when the file
+        /// has no data.
         /// </summary>
         public int LoopReadInt16(Int16[] dd, int off, int len)
         {
@@ -169,9 +168,10 @@ namespace ZenriNex
             int ret = 0; int oldret = 0; int readableByte = len * 2;
             while (readableByte > 0)
             {
-                ret = fileReader.LoopRead(ddBefore, oldret, readableByte);
+                ret = fileReader.LoopRead(ddBefore, oldret, readableByte); if (ret <= 0) break;
                 oldret = oldret + ret; readableByte = readableByte - ret;
             }
+            if (oldret == 0) return -1;
 
             for (int i = 0; i < len; i++)
             {

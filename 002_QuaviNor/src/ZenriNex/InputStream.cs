@@ -57,9 +57,8 @@ namespace ZenriNex
         public int read()
         {
             byte[] one = new byte[1];
-            read(one);
-
-            return one[0];
+            // -1 at end of data, as the reader gives.
+            return read(one) == -1 ? -1 : one[0];
         }
         public int read(byte[] b)
         {

@@ -79,7 +79,8 @@ namespace QuaviNor.Pipe
         }
         public int Write(byte[] data)
         {
-            return Write(data, 0, data.Length);
+            // One message at a time: the caller's and the queue's share the file position.
+            lock (writeBuffer) return Write(data, 0, data.Length);
         }
 
         private int Write(byte[] data, int offset, int length)
@@ -89,18 +90,26 @@ namespace QuaviNor.Pipe
             data[0] = 11;
             data[1] = channel;
             int intTemp=0;
+            if (length < bufferLength)
+            {
+                // A message fills a whole slot, which the reader takes only whole: a shorter one
+                // is padded with zeros.
+                byte[] slot = new byte[bufferLength];
+                Array.Copy(data, offset, slot, 0, length);
+                data = slot; offset = 0; length = bufferLength;
+            }
 
-            // The writer waits until the slot is empty or does not start with marker 11, meaning
-            // the reader has consumed the previous message.
+            // The writer waits until the slot is not yet whole or does not start with marker 11,
+            // meaning the reader has consumed the previous message.
             while (true)
             {
                 try
                 {
                     fs.Seek(positionWrite, SeekOrigin.Begin);
-                    int read = fs.Read(writeBuffer, 0, length);
-                    if (read == 0)
-                        break;//file length=0
-                    else if (read == length)//file length>0
+                    int read = fs.Read(writeBuffer, 0, bufferLength);
+                    if (read < bufferLength)
+                        break;//slot not whole yet
+                    else if (read == bufferLength)//slot whole
                     {
                         if (writeBuffer[0] != 11)
                             break;

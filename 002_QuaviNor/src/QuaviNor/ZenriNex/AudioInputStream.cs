@@ -106,8 +106,8 @@ namespace QuaviNor.ZenriNex
 		public int read()
 		{
 			byte [] readBuff = new byte[1];
-			this.read(readBuff);
-			return readBuff[0];
+			// -1 at end of data, as the reader gives.
+			return this.read(readBuff) == -1 ? -1 : readBuff[0];
 		}
 
        
@@ -185,14 +185,16 @@ namespace QuaviNor.ZenriNex
 			int ret=0;
 			int tt=0;
 			int p=len*2;
-			// This loop has no exit on a zero-byte read, so it relies on LoopRead always returning
-			// data by wrapping to the file start.
+			// LoopRead wraps to the file start, so it gives nothing only when there is no data.
 			while(p > 0)
 			{ 
 				ret=fileReader.LoopRead(xx, tt, p);
+				if(ret<=0) break;
 				tt = tt + ret;
 				p = p - ret;
 			} 
+			if(tt==0)
+				return -1;
 			for(int i=0;i<len;i++) 
 			{ 
 				dd[i+off]=BitConverter.ToInt16(xx, 2*i);
@@ -290,8 +292,7 @@ namespace QuaviNor.ZenriNex
         public int read()
         {
             byte[] readBuff = new byte[1];
-            read(readBuff);
-            return readBuff[0];
+            return read(readBuff) == -1 ? -1 : readBuff[0];
         }
 
         public int read(byte[] b)
@@ -317,13 +318,14 @@ namespace QuaviNor.ZenriNex
                 short[] ipbuffer= new short[samples*2];
                 int ret= ReadInt16(ipbuffer, 0, (samples * 2));
 
-                for (int i = 0; i < samples ; i++)
+                // Only the pairs read are mixed.
+                for (int i = 0; i < ret / 2 ; i++)
                 {
                     // mix stereo to 1 mono=(ch1+ch2)/2
                     dd[i + off] = (short)((ipbuffer[2*i+ 0] + ipbuffer[2*i+ 1])/2);
                 }
 
-                return (ret / 2);// return samples read
+                return ret == -1 ? -1 : (ret / 2);// return samples read
             }
             else
             {
@@ -346,7 +348,7 @@ namespace QuaviNor.ZenriNex
                 {
                     dd[i / 2 + off] = (short)((ss[i] + ss[i + 1]) / 2);
                 }
-                return ret / 2;
+                return ret == -1 ? -1 : ret / 2;
             }
             else
             {
@@ -389,9 +391,8 @@ namespace QuaviNor.ZenriNex
                 }
                 else if (wfx.wBitsPerSample == 8)
                 {
-                    // 8-bit samples are copied as unsigned values 0..255, not rescaled to the
-                    // 16-bit range.
-                    dd[i + off] = xx[i];
+                    // Unsigned 8-bit samples are centred on 128 and scaled to the 16-bit range.
+                    dd[i + off] = (short)((xx[i] - 128) << 8);
                 }
             }
 
@@ -421,9 +422,12 @@ namespace QuaviNor.ZenriNex
             while (bytesize > 0)
             {
                 ret = fileReader.LoopRead(xx, tt, bytesize);
+                if (ret <= 0) break;
                 tt = tt + ret;
                 bytesize = bytesize - ret;
             }
+            if (tt == 0)
+                return -1;
 
             for (int i = 0; i < samples; i++)
             {
@@ -433,7 +437,7 @@ namespace QuaviNor.ZenriNex
                 }
                 else if(wfx.wBitsPerSample == 8)
                 {
-                    dd[i + off] = xx[i];
+                    dd[i + off] = (short)((xx[i] - 128) << 8);
                 }
             }
 

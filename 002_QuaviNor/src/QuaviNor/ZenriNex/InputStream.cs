@@ -52,13 +52,12 @@ namespace QuaviNor.ZenriNex
 		}
 
 		/// <summary>
-		/// At end of data the byte stays 0, so 0 is returned rather than -1.
+		/// At end of data -1 is returned, as the reader gives.
 		/// </summary>
 		public int read()
 		{
 			byte[] b = new byte[1];
-			read(b);
-			return (b[0]);
+			return read(b) == -1 ? -1 : (b[0]);
 		}
 		
         public int read(byte[] b)
