@@ -172,12 +172,43 @@ namespace QuaviNor.Tests
                 AssertColor(Color.Lime, drawn.GetPixel(63, 5));
                 AssertColor(Color.Black, drawn.GetPixel(64, 5));
 
+                // Above full scale is full scale.
+                meter.Decibel = false;
+                meter.Level = 40000;
+                AssertColor(Color.Lime, Drawn(meter).GetPixel(99, 5));
+
                 meter.TimerOn = true;
                 DateTime until = DateTime.Now.AddMilliseconds(800);
                 while (DateTime.Now < until)
                     Application.DoEvents();
                 meter.TimerOn = false;
                 AssertColor(Color.Black, Drawn(meter).GetPixel(1, 5));
+
+                // Closed with its timer on, the meter ticks no more.
+                meter.TimerOn = true;
+            }
+            Assert.False(meter.TimerOn);
+        }
+
+        [Fact]
+        public void ControlsOnAFormTakeTheFormImageUnderThem()
+        {
+            Bitmap image = Skin(300, 100, Color.Orange, Color.Teal);
+            using (Form form = new Form())
+            {
+                form.StartPosition = FormStartPosition.Manual;
+                form.Location = new Point(200, 150);
+                form.ClientSize = new Size(300, 200);
+                form.BackgroundImage = image;
+                // Transparent skins show the background they took.
+                YSlider slider = new YSlider(Skin(100, 10, Color.Transparent, Color.Transparent)) { Location = new Point(10, 50) };
+                YVUMeter meter = new YVUMeter(Skin(100, 10, Color.Transparent, Color.Transparent)) { Location = new Point(10, 150) };
+                form.Controls.Add(slider);
+                form.Controls.Add(meter);
+                form.Show();
+                Application.DoEvents();
+                AssertColor(Color.Orange, Drawn(slider).GetPixel(50, 5));
+                AssertColor(Color.Teal, Drawn(meter).GetPixel(50, 5));
             }
         }
 

@@ -79,6 +79,7 @@ namespace QuaviNor.GUI {
             var rectangle = new Rectangle(0, 0, bitmapBGD.Width, bitmapBGD.Height);
             var mBrush = new SolidBrush(BackColor);
             grfxBGD.FillRectangle(mBrush, rectangle);
+            mBrush.Dispose();
             grfx.DrawImage(bitmapBGD, 0, 0, bitmapBGD.Width, bitmapBGD.Height);
             grfx.Dispose();
             grfxBGD.Dispose();
@@ -90,6 +91,12 @@ namespace QuaviNor.GUI {
         }
         protected override void Dispose(bool disposing) {
             if (disposing) {
+                if (components != null) {
+                    components.Dispose();
+                }
+                if (forcolorBursh != null) {
+                    forcolorBursh.Dispose();
+                }
                 if (bitmap != null) {
                     bitmap.Dispose();
                 }
@@ -162,7 +169,7 @@ namespace QuaviNor.GUI {
                 } else if (str[i] == ':') {
                     size.Width += 4;
                 } else if (str[i] == '.') {
-                    size.Width += 5;
+                    size.Width += 6;
                 } else if (str[i] == '-') {
                     size.Width += 16;
                 } else if (str[i] == '+') {
@@ -322,6 +329,8 @@ namespace QuaviNor.GUI {
                 // The mode is not checked; unknown values draw only the backdrop. The display
                 // redraws at once with the stored value.
                 mode = value;
+                elapsedTimeDisplayToolStripMenuItem.Checked = mode == 0;
+                remainingTimeDisplayToolStripMenuItem.Checked = mode == 1;
                 lock (this) {
                     var grfx = CreateGraphics();
                     DrawSevenSegment(grfx, setvalue);
@@ -374,8 +383,10 @@ namespace QuaviNor.GUI {
             }
         }
         private void elapsedTimeDisplayToolStripMenuItem_Click(object sender, EventArgs e) {
-            // Both items have CheckOnClick, so clearing the other one keeps a single check mark.
+            // Both items have CheckOnClick, so clearing the other one and checking this one again
+            // keeps a single check mark.
             remainingTimeDisplayToolStripMenuItem.Checked = false;
+            elapsedTimeDisplayToolStripMenuItem.Checked = true;
             bPopup = false;
             mode = 0;
             var grfx = CreateGraphics();
@@ -384,6 +395,7 @@ namespace QuaviNor.GUI {
         }
         private void remainingTimeDisplayToolStripMenuItem_Click(object sender, EventArgs e) {
             elapsedTimeDisplayToolStripMenuItem.Checked = false;
+            remainingTimeDisplayToolStripMenuItem.Checked = true;
             bPopup = false;
             mode = 1;
             var grfx = CreateGraphics();
@@ -427,6 +439,7 @@ namespace QuaviNor.GUI {
             var rectangle = new Rectangle(0, 0, bitmapBGD.Width, bitmapBGD.Height);
             var mBrush = new SolidBrush(BackColor);
             grfxBGD.FillRectangle(mBrush, rectangle);
+            mBrush.Dispose();
             grfx.DrawImage(bitmapBGD, 0, 0, bitmapBGD.Width, bitmapBGD.Height);
             grfx.Dispose();
             grfxBGD.Dispose();
@@ -434,6 +447,9 @@ namespace QuaviNor.GUI {
 
         private void SevenSegment_ForeColorChanged(object sender, EventArgs e) {
             // Only mode 0 uses this brush.
+            if (forcolorBursh != null) {
+                forcolorBursh.Dispose();
+            }
             forcolorBursh = new SolidBrush(ForeColor);
         }
     }

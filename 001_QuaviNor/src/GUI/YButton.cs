@@ -111,6 +111,7 @@ namespace QuaviNor.GUI
         {
             this.Text = Text;
             this.image = image;
+            if (bitmapDraw != null) bitmapDraw.Dispose();
             bitmapDraw = new Bitmap(image.Width, image.Height / 4);
             rectDraw = new Rectangle(0, 0, image.Width, image.Height / 4);
             this.ClientSize = new Size(image.Width, image.Height / 4);
@@ -230,6 +231,8 @@ namespace QuaviNor.GUI
         /// <param name="disposing"></param>
         protected override void Dispose(bool disposing)
         {
+            if (disposing && bitmapDraw != null)
+                bitmapDraw.Dispose();
             base.Dispose(disposing);
         }
 
@@ -287,8 +290,8 @@ namespace QuaviNor.GUI
             {
                 // Text is drawn only when YText is non-empty, always at (5,20) in red 10-pixel
                 // Verdana; text longer than the frame is clipped.
-                Font myFont = new Font("Verdana", 10f, FontStyle.Regular, GraphicsUnit.Pixel);
-                myGraph.DrawString(buttonText, myFont, System.Drawing.Brushes.Red, new PointF(5,20));
+                using (Font myFont = new Font("Verdana", 10f, FontStyle.Regular, GraphicsUnit.Pixel))
+                    myGraph.DrawString(buttonText, myFont, System.Drawing.Brushes.Red, new PointF(5,20));
 
             }
 

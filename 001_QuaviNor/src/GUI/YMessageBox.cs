@@ -14,6 +14,7 @@ namespace QuaviNor.GUI
             // blocks until the box is closed.
             msgbox.TopMost = true;
             msgbox.ShowDialog();
+            msgbox.Dispose();
 
         }
     }

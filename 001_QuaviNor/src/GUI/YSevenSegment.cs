@@ -48,6 +48,7 @@ namespace QuaviNor.GUI
 
             SolidBrush brush = new SolidBrush( this.BackColor );
             grfx2.FillRectangle(brush, rect);
+            brush.Dispose();
             grfx.DrawImage(this.bitmapBGD, 0, 0, this.bitmapBGD.Width, this.bitmapBGD.Height);
 
 			this.apt[0 - 0] = new Point[] { new Point(1, 0), new Point(13, 0), new Point(10, 3), new Point(4, 3) };
@@ -72,6 +73,10 @@ namespace QuaviNor.GUI
 		{
             if( disposing )
             {
+                if(this.components != null)
+                    this.components.Dispose();
+                if(this.forcolorBursh != null)
+                    this.forcolorBursh.Dispose();
                 if(this.bitmap != null)
                 { 
                     this.bitmap.Dispose();
@@ -150,7 +155,7 @@ namespace QuaviNor.GUI
                 else if( str[i] == ':' )
                     sz.Width += 4;
                 else if( str[i] == '.' )
-                    sz.Width += 5;
+                    sz.Width += 6;
                 else if( str[i] == '-' )
                     sz.Width += 16;
                 else if( str[i] == '+' )
@@ -347,6 +352,8 @@ namespace QuaviNor.GUI
             set
             {
                 this.mode = value;
+                this.elapsedTimeDisplayToolStripMenuItem.Checked = this.mode == 0;
+                this.remainingTimeDisplayToolStripMenuItem.Checked = this.mode == 1;
                 lock(this)
                 {
                     Graphics grfx = this.CreateGraphics();
@@ -403,11 +410,13 @@ namespace QuaviNor.GUI
         }
 
         /// <summary>
-        /// CheckOnClick toggles only the clicked item, so the other item is unchecked here by hand.
+        /// CheckOnClick toggles only the clicked item, so the other item is unchecked here by hand
+        /// and the clicked one checked again.
         /// </summary>
         private void elapsedTimeDisplayToolStripMenuItem_Click(object sender, System.EventArgs e)
         {
             this.remainingTimeDisplayToolStripMenuItem.Checked = false;
+            this.elapsedTimeDisplayToolStripMenuItem.Checked = true;
             this.bPopup = false;
             this.mode = 0;
             Graphics grfx = this.CreateGraphics();
@@ -418,6 +427,7 @@ namespace QuaviNor.GUI
         private void remainingTimeDisplayToolStripMenuItem_Click(object sender, System.EventArgs e)
         {
             this.elapsedTimeDisplayToolStripMenuItem.Checked = false;
+            this.remainingTimeDisplayToolStripMenuItem.Checked = true;
             this.bPopup = false;
             this.mode = 1;
             Graphics grfx = this.CreateGraphics();
@@ -458,6 +468,7 @@ namespace QuaviNor.GUI
             Rectangle rect = new Rectangle(0 ,0, this.bitmapBGD.Width, this.bitmapBGD.Height);
             SolidBrush brush = new SolidBrush( this.BackColor );
             grfx2.FillRectangle(brush, rect);
+            brush.Dispose();
             grfx.DrawImage(this.bitmapBGD, 0, 0, this.bitmapBGD.Width, this.bitmapBGD.Height);
             grfx.Dispose();
             grfx2.Dispose();
@@ -468,6 +479,8 @@ namespace QuaviNor.GUI
         /// </summary>
         private void SevenSegment_ForeColorChanged(object sender, System.EventArgs e)
         {
+            if(this.forcolorBursh != null)
+                this.forcolorBursh.Dispose();
             this.forcolorBursh = new SolidBrush(this.ForeColor);		
         }
 

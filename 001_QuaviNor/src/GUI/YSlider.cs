@@ -173,9 +173,9 @@ namespace QuaviNor.GUI
         }
 
         /// <summary>
-        /// When on, SetBackGroundImage adds the parent's location to this control's location when
-        /// it picks the background section, so the copied section lines up with the form image even
-        /// when the slider sits inside a container.
+        /// When on and the slider sits inside a container, SetBackGroundImage adds the container's
+        /// location to this control's location when it picks the background section, so the copied
+        /// section lines up with the form image.
         /// </summary>
         public void ParentLocationCompensation(bool b)
         {
@@ -280,6 +280,7 @@ namespace QuaviNor.GUI
             SolidBrush myBrush = new SolidBrush(this.BackColor);
 
             g1.FillRectangle(myBrush, rectDraw);
+            myBrush.Dispose();
 
             g1.Dispose();
 
@@ -315,10 +316,9 @@ namespace QuaviNor.GUI
 
                 if (ysliderType == 3)
                 {
-                    // The progress strip runs from 0 to the thumb's left edge and is clipped to
-                    // the fixed height field (16), not to bgHeight, so a taller progress image is
-                    // cut at 16 pixels.
-                    rectProgress = new Rectangle(0, 0, pt.X, height);
+                    // The progress strip runs from 0 to the thumb's left edge, the full bgHeight
+                    // high.
+                    rectProgress = new Rectangle(0, 0, pt.X, bgHeight);
                     gDraw.DrawImage(bitmapProgress, rectProgress, 0, 0, rectProgress.Width, rectProgress.Height, GraphicsUnit.Pixel);
 
                     rectThumb.X = pt.X;
@@ -333,7 +333,7 @@ namespace QuaviNor.GUI
                 }
                 else if (ysliderType == 1)
                 {
-                    rectProgress = new Rectangle(0, 0, pt.X, height);
+                    rectProgress = new Rectangle(0, 0, pt.X, bgHeight);
                     gDraw.DrawImage(bitmapProgress, rectProgress, 0, 0, rectProgress.Width, rectProgress.Height, GraphicsUnit.Pixel);
                     gDraw.Dispose();
                 }
@@ -452,13 +452,12 @@ namespace QuaviNor.GUI
 
 
 
-        /// <summary>
-        /// bitmapBG and bitmapProgress are not disposed here.
-        /// </summary>
         protected override void Dispose(bool disposing)
         {
             if (disposing)
             {
+                if (bitmapBG != null) bitmapBG.Dispose();
+                if (bitmapProgress != null) bitmapProgress.Dispose();
                 if (bitmapChannel != null) bitmapChannel.Dispose();
                 if (bitmapThumb != null) bitmapThumb.Dispose();
                 if (bitmapDraw != null) bitmapDraw.Dispose();
@@ -631,14 +630,16 @@ namespace QuaviNor.GUI
 
         /// <summary>
         /// Copies the part of the form's background image that lies under this control into
-        /// bitmapBG, so the slider blends into the form. Compensation mode reads Parent.Location
-        /// and therefore needs a parent.
+        /// bitmapBG, so the slider blends into the form. Compensation mode reads the location of a
+        /// parent that is not the form.
         /// </summary>
         public void SetBackGroundImage(Image image)
         {
     	    Graphics g = Graphics.FromImage(this.bitmapBG);
 
-    	    if (bUseParentLocationCompensation)
+    	    // A form's own location is on the screen, not in its image, so only a container inside
+    	    // the form is compensated for.
+    	    if (bUseParentLocationCompensation && this.Parent != this.ParentForm)
                 g.DrawImage(image, rectDraw, this.Location.X + this.Parent.Location.X, this.Location.Y + this.Parent.Location.Y, this.bitmapBG.Width, this.bitmapBG.Height, GraphicsUnit.Pixel);
     	    else	
                 g.DrawImage(image, rectDraw, this.Location.X, this.Location.Y, this.bitmapBG.Width, this.bitmapBG.Height, GraphicsUnit.Pixel);

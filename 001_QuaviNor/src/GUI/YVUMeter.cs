@@ -66,6 +66,7 @@ namespace QuaviNor.GUI
         /// </summary>
         public void YSetImages(Image image)
         {
+            DisposeImages();
             bitmapBG = new Bitmap(bgWidth, bgHeight);
             bitmapDraw = new Bitmap(bgWidth, bgHeight);
             rectBG = new Rectangle(0, 0, bgWidth, bgHeight);
@@ -91,13 +92,17 @@ namespace QuaviNor.GUI
         private void TimerOnTick(object obj, EventArgs ea)
         {
             Graphics grfx = this.CreateGraphics();
-            if(m_Level < 0 )
-            { m_Level = 0; }
-            this.DrawLevel(grfx);
-            grfx.Dispose();
-            // The clamp happens only at the start of the next tick, so m_Level can be negative
-            // between ticks.
-            m_Level -= droprate++;
+            // Shares the lock with the Level setter, so a level set meanwhile is not overwritten.
+            lock(this)
+            {
+                if(m_Level < 0 )
+                { m_Level = 0; }
+                this.DrawLevel(grfx);
+                grfx.Dispose();
+                // The clamp happens only at the start of the next tick, so m_Level can be negative
+                // between ticks.
+                m_Level -= droprate++;
+            }
         }
 
         private void DrawLevel(Graphics g)
@@ -131,7 +136,19 @@ namespace QuaviNor.GUI
 		/// </summary>
 		protected override void Dispose( bool disposing )
 		{
+			if( disposing )
+			{
+				// The timer stops with the control, so no tick draws on it after this.
+				timer.Dispose();
+				DisposeImages();
+			}
 			base.Dispose( disposing );
+		}
+
+		private void DisposeImages()
+		{
+			foreach (Bitmap bitmap in new Bitmap[] { bitmapBG, bitmapDraw, bitmapChannel, bitmapProgress })
+				if (bitmap != null) bitmap.Dispose();
 		}
 
         private void InitializeComponent()
@@ -159,10 +176,10 @@ namespace QuaviNor.GUI
                 return level; 
             }
             set {
-                // Values above 32767 are stored as 32767 but leave the bar unchanged.
+                // Values above 32767 count as 32767, full scale.
                 if(value > 32767)
                 {
-                    level = 32767; 
+                    Level = 32767; 
                 } 
                 else 
                 { 
@@ -225,13 +242,15 @@ namespace QuaviNor.GUI
 
         /// <summary>
         /// Copies the part of the image that lies under the control, so the meter looks
-        /// transparent. With compensation on, the parent's offset is added. Parent must be
-        /// non-null.
+        /// transparent. With compensation on, the offset of a parent that is not the form is
+        /// added.
         /// </summary>
         public void SetBackGroundImage(System.Drawing.Image image)
         {
             Graphics grfx = Graphics.FromImage((System.Drawing.Image) this.bitmapBG);
-            if(bUseParentLocationCompensation)
+            // A form's own location is on the screen, not in its image, so only a container
+            // inside the form is compensated for.
+            if(bUseParentLocationCompensation && this.Parent != this.ParentForm)
             {
                 grfx.DrawImage(image, this.rectBG, this.Location.X+this.Parent.Location.X, this.Location.Y+this.Parent.Location.Y, this.bitmapBG.Width, this.bitmapBG.Height, GraphicsUnit.Pixel);
             }
