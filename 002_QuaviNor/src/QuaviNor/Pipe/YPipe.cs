@@ -107,13 +107,8 @@ namespace QuaviNor.Pipe
                 {
                     fs.Seek(positionWrite, SeekOrigin.Begin);
                     int read = fs.Read(writeBuffer, 0, bufferLength);
-                    if (read < bufferLength)
-                        break;//slot not whole yet
-                    else if (read == bufferLength)//slot whole
-                    {
-                        if (writeBuffer[0] != 11)
-                            break;
-                    }
+                    if (read < bufferLength || writeBuffer[0] != 11)
+                        break;//slot not whole yet, or consumed
                     YSil.Sleep(10);
                 }
                 catch
