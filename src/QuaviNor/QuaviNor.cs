@@ -280,16 +280,15 @@ namespace QuaviNor
             opened=false;
 			if(fileType==FileType.WAV)
 			{
-				long dfm;
-                dfm=fw.Length;
+				long fileLength=fw.Length;
                 // The RIFF size counts everything after its first 8 bytes; the data size counts
                 // everything after the 44-byte header.
-                uint eigth=(uint)(dfm-8);
-                uint len=(uint)(dfm-44);
+                uint riffSize=(uint)(fileLength-8);
+                uint dataSize=(uint)(fileLength-44);
                 bw.BaseStream.Position=4;
-                bw.Write(eigth);//надо 8 последних байт
+                bw.Write(riffSize);//надо 8 последних байт
                 bw.BaseStream.Position=40;
-                bw.Write(len);//надо 36 последних байт
+                bw.Write(dataSize);//надо 36 последних байт
 				bw.Flush();
 				bw.Close();
 				fw.Close();
@@ -301,13 +300,13 @@ namespace QuaviNor
                 // The FORM size excludes its first 8 bytes, the frame count is the data bytes
                 // after byte 54 divided by block align, and the SSND size is the length after byte
                 // 46.
-                int len=(int)((fw.Length-8));
-                bw.Write(YAPI.BigStream(len)); 
+                int formSize=(int)(fw.Length-8);
+                bw.Write(YAPI.BigStream(formSize)); 
                 bw.BaseStream.Position=22;
                 bw.Write(YAPI.BigStream((int)((fw.Length-54)/wfx.nBlockAlign)));
                 bw.BaseStream.Position=42;
-                int siiiz=(int)(fw.Length-46);
-                bw.Write(YAPI.BigStream(siiiz));
+                int ssndSize=(int)(fw.Length-46);
+                bw.Write(YAPI.BigStream(ssndSize));
 
 				bw.Flush();
 				bw.Close();

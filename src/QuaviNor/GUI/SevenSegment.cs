@@ -31,7 +31,7 @@ namespace QuaviNor.GUI {
         /// bySegment.
         /// </summary>
         readonly Point[][] apt = new Point[7][];
-        SolidBrush forcolorBursh;
+        SolidBrush foreColorBrush;
         private int mode;
         private bool bPopup;
         /// <summary>
@@ -51,7 +51,7 @@ namespace QuaviNor.GUI {
             InitializeComponent();
             bPopup = false;
             mode = 0;
-            forcolorBursh = new SolidBrush(ForeColor);
+            foreColorBrush = new SolidBrush(ForeColor);
             // Both bitmaps keep the size the control has at this point; nothing in this class
             // reallocates them on resize.
             bitmap = new Bitmap(Size.Width, Size.Height);
@@ -94,8 +94,8 @@ namespace QuaviNor.GUI {
                 if (components != null) {
                     components.Dispose();
                 }
-                if (forcolorBursh != null) {
-                    forcolorBursh.Dispose();
+                if (foreColorBrush != null) {
+                    foreColorBrush.Dispose();
                 }
                 if (bitmap != null) {
                     bitmap.Dispose();
@@ -129,7 +129,7 @@ namespace QuaviNor.GUI {
                     // Ticks to whole seconds. For example, 36,610,000,000 becomes 3661 and shows
                     // as "+01:01:01".
                     case 0: val = val / 1000 / 10000;
-                        DrawString(string.Format("+{0:00}:{1:00}:{2:00}", (val / (60 * 60)), (val / 60) % 60, val % 60), forcolorBursh, 0, 0);
+                        DrawString(string.Format("+{0:00}:{1:00}:{2:00}", (val / (60 * 60)), (val / 60) % 60, val % 60), foreColorBrush, 0, 0);
                         break;
                     // Remaining seconds. For example, totaltime 600,000,000 and val 150,000,000
                     // give 45, shown as "r00:00:45". A value past totaltime shows zero instead of
@@ -347,13 +347,13 @@ namespace QuaviNor.GUI {
                 setvalue = value;
                 // Invoke blocks the caller until the UI thread has redrawn, so a setter running
                 // off the UI thread waits on it.
-                TheadSafeMethod(this, EventArgs.Empty);
+                ThreadSafeMethod(this, EventArgs.Empty);
             }
         }
-        void TheadSafeMethod(object sender, EventArgs e) {
+        void ThreadSafeMethod(object sender, EventArgs e) {
             if (InvokeRequired) {
                 // Executed on a worker thread
-                Invoke(new EventCallback(TheadSafeMethod), new object[] { sender, e });
+                Invoke(new EventCallback(ThreadSafeMethod), new object[] { sender, e });
             } else {
                 // Executed on the main thread
                 var grfx = CreateGraphics();
@@ -447,10 +447,10 @@ namespace QuaviNor.GUI {
 
         private void SevenSegment_ForeColorChanged(object sender, EventArgs e) {
             // Only mode 0 uses this brush.
-            if (forcolorBursh != null) {
-                forcolorBursh.Dispose();
+            if (foreColorBrush != null) {
+                foreColorBrush.Dispose();
             }
-            forcolorBursh = new SolidBrush(ForeColor);
+            foreColorBrush = new SolidBrush(ForeColor);
         }
     }
 }

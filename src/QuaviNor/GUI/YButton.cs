@@ -55,12 +55,12 @@ namespace QuaviNor.GUI
             // entsprechenden MouseEvents abzufangen, sowie den Invalidate-Event (da Bild in Grafikkarte gecacht wird, um
             // Performance zu gewinnen)
 
-            this.MouseMove += new MouseEventHandler(this.yyButton_MouseMove);
-            this.MouseClick += new MouseEventHandler(this.yyButton_MouseClick);
-            this.MouseDown += new MouseEventHandler(this.yyButton_MouseDown);
-            this.MouseUp += new MouseEventHandler(this.yyButton_MouseUp);
-            this.MouseEnter += new EventHandler(this.yyButton_MouseEnter);
-            this.MouseLeave += new EventHandler(this.yyButton_MouseLeave);
+            this.MouseMove += new MouseEventHandler(this.YButton_MouseMove);
+            this.MouseClick += new MouseEventHandler(this.YButton_MouseClick);
+            this.MouseDown += new MouseEventHandler(this.YButton_MouseDown);
+            this.MouseUp += new MouseEventHandler(this.YButton_MouseUp);
+            this.MouseEnter += new EventHandler(this.YButton_MouseEnter);
+            this.MouseLeave += new EventHandler(this.YButton_MouseLeave);
 
             LoadImage(Text, image);
         }
@@ -131,7 +131,7 @@ namespace QuaviNor.GUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void yyButton_MouseMove(object sender, MouseEventArgs e)
+        private void YButton_MouseMove(object sender, MouseEventArgs e)
         {
         }
 
@@ -142,7 +142,7 @@ namespace QuaviNor.GUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void yyButton_MouseLeave(object sender, EventArgs e)
+        private void YButton_MouseLeave(object sender, EventArgs e)
         {
             // Clearing capture here means a press that is released outside the button raises no
             // ButtonClick.
@@ -168,7 +168,7 @@ namespace QuaviNor.GUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void yyButton_MouseEnter(object sender, EventArgs e)
+        private void YButton_MouseEnter(object sender, EventArgs e)
         {
             // gefangen
 
@@ -182,7 +182,7 @@ namespace QuaviNor.GUI
             g.Dispose();
         }
 
-        private void yyButton_MouseUp(object sender, MouseEventArgs e)
+        private void YButton_MouseUp(object sender, MouseEventArgs e)
         {
         }
 
@@ -191,7 +191,7 @@ namespace QuaviNor.GUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void yyButton_MouseDown(object sender, MouseEventArgs e)
+        private void YButton_MouseDown(object sender, MouseEventArgs e)
         {
             if (bCapture)
             {
@@ -211,7 +211,7 @@ namespace QuaviNor.GUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void yyButton_MouseClick(object sender, MouseEventArgs e)
+        private void YButton_MouseClick(object sender, MouseEventArgs e)
         {
             // wenn kein Client-Bereich gecaptured wurde (z.B. wenn der Button an den Bildschirmrand 
             // verschoben wurde, nichts machen
@@ -320,8 +320,8 @@ namespace QuaviNor.GUI
             this.DoubleBuffered = true;
             this.Name = "YButton";
             this.Size = new System.Drawing.Size(112, 88);
-            this.Paint += new System.Windows.Forms.PaintEventHandler(this.yyButton_Paint);
-            this.ParentChanged += new System.EventHandler(this.yyButton_ParentChanged);
+            this.Paint += new System.Windows.Forms.PaintEventHandler(this.YButton_Paint);
+            this.ParentChanged += new System.EventHandler(this.YButton_ParentChanged);
             this.ResumeLayout(false);
 
         }
@@ -349,30 +349,30 @@ namespace QuaviNor.GUI
             {
                 if (value == YEnumButtonState.NOT_ENABLED)
                 {
-                    TheadSafeButtonState0(this, System.EventArgs.Empty);
+                    ThreadSafeNotEnabled(this, System.EventArgs.Empty);
                     return;
                 }
                 else if (value == YEnumButtonState.DISABLED)
                 {
                     this.buttonState = YEnumButtonState.GREY;
-                    TheadSafeButtonState1(this, System.EventArgs.Empty);
+                    ThreadSafeDisabled(this, System.EventArgs.Empty);
                     return;
                 }
                 this.buttonState = value; 
-                TheadSafeButtonState2(this, System.EventArgs.Empty);    
+                ThreadSafeEnabled(this, System.EventArgs.Empty);    
             }
         }
 
         /// <summary>
         /// Marshals to the UI thread with a blocking Invoke and then reruns itself there.
         /// </summary>
-        private void TheadSafeButtonState0(object sender, EventArgs e)
+        private void ThreadSafeNotEnabled(object sender, EventArgs e)
         {
             // check, whether we need thread switching
             if (this.InvokeRequired)
             {
                 // create delegate fn and call this fn recursive
-                EventCallback d = new EventCallback(this.TheadSafeButtonState0);
+                EventCallback d = new EventCallback(this.ThreadSafeNotEnabled);
                 this.Invoke(d, new object[] {this, System.EventArgs.Empty });
             }
             else
@@ -385,13 +385,13 @@ namespace QuaviNor.GUI
             }
         }
 
-        private void TheadSafeButtonState1(object sender, EventArgs e)
+        private void ThreadSafeDisabled(object sender, EventArgs e)
         {
             // check, whether we need thread switching
             if (this.InvokeRequired)
             {
                 // create delegate fn and call this fn recursive
-                EventCallback d = new EventCallback(this.TheadSafeButtonState1);
+                EventCallback d = new EventCallback(this.ThreadSafeDisabled);
                 this.Invoke(d, new object[] {this, System.EventArgs.Empty });
             }
             else
@@ -410,13 +410,13 @@ namespace QuaviNor.GUI
             }
         }
 
-        private void TheadSafeButtonState2(object sender, EventArgs e)
+        private void ThreadSafeEnabled(object sender, EventArgs e)
         {
             // check, whether we need thread switching
             if (this.InvokeRequired)
             {
                 // create delegate fn and call this fn recursive
-                EventCallback d = new EventCallback(this.TheadSafeButtonState2);
+                EventCallback d = new EventCallback(this.ThreadSafeEnabled);
                 this.Invoke(d, new object[] {this, System.EventArgs.Empty });
             }
             else
@@ -436,7 +436,7 @@ namespace QuaviNor.GUI
         {
         }
 
-        private void yyButton_ParentChanged(object sender, EventArgs e)
+        private void YButton_ParentChanged(object sender, EventArgs e)
         {
             if (ParentForm == null) return;
 
@@ -445,7 +445,7 @@ namespace QuaviNor.GUI
             if (im != null) SetBackGroundImage(im);		
         }
 
-        private void yyButton_Paint(object sender, PaintEventArgs e)
+        private void YButton_Paint(object sender, PaintEventArgs e)
         {
             DrawButton(e.Graphics, buttonState);
         }

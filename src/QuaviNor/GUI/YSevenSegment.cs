@@ -11,7 +11,7 @@ namespace QuaviNor.GUI
 	/// </summary>
 	public class YSevenSegment : System.Windows.Forms.UserControl
 	{
-        private SolidBrush forcolorBursh;
+        private SolidBrush foreColorBrush;
         private int mode;
         private bool bPopup;
         private long setvalue;
@@ -36,7 +36,7 @@ namespace QuaviNor.GUI
 			InitializeComponent();
             this.bPopup = false;
             this.mode = 0;
-            this.forcolorBursh = new SolidBrush(this.ForeColor);
+            this.foreColorBrush = new SolidBrush(this.ForeColor);
             // The bitmaps take the size at construction time. Later size changes do not resize
             // them, so drawing is clipped to that size.
             this.bitmap = new Bitmap(this.Size.Width, this.Size.Height);
@@ -75,8 +75,8 @@ namespace QuaviNor.GUI
             {
                 if(this.components != null)
                     this.components.Dispose();
-                if(this.forcolorBursh != null)
-                    this.forcolorBursh.Dispose();
+                if(this.foreColorBrush != null)
+                    this.foreColorBrush.Dispose();
                 if(this.bitmap != null)
                 { 
                     this.bitmap.Dispose();
@@ -121,7 +121,7 @@ namespace QuaviNor.GUI
                         // Values are in 100 ns units, 10^7 per second. 36,610,000,000 is 3661 s
                         // and shows as "+01:01:01".
                         val /= 1000 * 10000;
-                        DrawString( String.Format( "+{0:00}:{1:00}:{2:00}", val / 3600, (val / 60) % 60, val % 60 ), this.forcolorBursh, 0, 0 );
+                        DrawString( String.Format( "+{0:00}:{1:00}:{2:00}", val / 3600, (val / 60) % 60, val % 60 ), this.foreColorBrush, 0, 0 );
                         break;
                     case 1:
                         // Remaining time is TotalTime minus the value. It is clamped to zero when
@@ -272,13 +272,13 @@ namespace QuaviNor.GUI
         private void Fill(Point[] apt, Brush brush, float x, float y)
         {
             Graphics grfx = Graphics.FromImage((Image) this.bitmap);
-            PointF[] awkpt = new PointF[apt.Length];
+            PointF[] apts = new PointF[apt.Length];
 	        for (int i = 0; i < apt.Length; i++) 
 	        {
-		        awkpt[i].X = x + apt[i].X;
-		        awkpt[i].Y = y + apt[i].Y;
+		        apts[i].X = x + apt[i].X;
+		        apts[i].Y = y + apt[i].Y;
 	        }
-	        grfx.FillPolygon(brush, awkpt);
+	        grfx.FillPolygon(brush, apts);
             grfx.Dispose();
         }
         #region Component Designer generated code
@@ -479,9 +479,9 @@ namespace QuaviNor.GUI
         /// </summary>
         private void SevenSegment_ForeColorChanged(object sender, System.EventArgs e)
         {
-            if(this.forcolorBursh != null)
-                this.forcolorBursh.Dispose();
-            this.forcolorBursh = new SolidBrush(this.ForeColor);		
+            if(this.foreColorBrush != null)
+                this.foreColorBrush.Dispose();
+            this.foreColorBrush = new SolidBrush(this.ForeColor);		
         }
 
         private void SevenSegment_ParentChanged(object sender, System.EventArgs e)

@@ -560,8 +560,8 @@ namespace QuaviNor.GUI
             this.Cursor = System.Windows.Forms.Cursors.Default;
             this.DoubleBuffered = true;
             this.Name = "YSlider";
-            this.Paint += new System.Windows.Forms.PaintEventHandler(this.yySlider_Paint);
-            this.ParentChanged += new System.EventHandler(this.yySlider_ParentChanged);
+            this.Paint += new System.Windows.Forms.PaintEventHandler(this.YSlider_Paint);
+            this.ParentChanged += new System.EventHandler(this.YSlider_ParentChanged);
             this.ResumeLayout(false);
 
         }
@@ -621,7 +621,7 @@ namespace QuaviNor.GUI
             set { this.plusminus = value; }
         }
 
-        private void yySlider_Paint(object sender, PaintEventArgs e)
+        private void YSlider_Paint(object sender, PaintEventArgs e)
         {
             DrawSlider(e.Graphics, ptThumb);
         }
@@ -650,7 +650,7 @@ namespace QuaviNor.GUI
         /// Only a parent inside a form with a background image triggers the copy. The Location read
         /// here is the one at the moment of parenting.
         /// </summary>
-        private void yySlider_ParentChanged(object sender, EventArgs e)
+        private void YSlider_ParentChanged(object sender, EventArgs e)
         {
             if (ParentForm == null) return;
 

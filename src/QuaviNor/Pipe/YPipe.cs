@@ -89,7 +89,7 @@ namespace QuaviNor.Pipe
             // payload must start at byte 2.
             data[0] = 11;
             data[1] = channel;
-            int intTemp=0;
+            int written=0;
             if (length < bufferLength)
             {
                 // A message fills a whole slot, which the reader takes only whole: a shorter one
@@ -125,7 +125,7 @@ namespace QuaviNor.Pipe
                     fs.Write(data, offset, length);
                     fs.Flush();
                     fs.Unlock(positionWrite, length);
-                    intTemp=length;
+                    written=length;
                     positionWrite += length;
                     // With one slot the write position always returns to 0 after each full buffer.
                     if (positionWrite >= bufferLength * numberOfSlots)
@@ -141,7 +141,7 @@ namespace QuaviNor.Pipe
                     YSil.Sleep(10);
                 }
             }
-            return intTemp;
+            return written;
         }
 
         public void Run()
@@ -199,14 +199,14 @@ namespace QuaviNor.Pipe
 
         public int Read(ref byte[] data, int offset, int length)
         {
-            int temp = 0;
+            int taken = 0;
             try
             {
                 fs.Seek(positionRead, SeekOrigin.Begin);
-                int intTemp1 = fs.Read(data, 0, length);
+                int bytesRead = fs.Read(data, 0, length);
                 // A slot is taken only when a full buffer was read and it carries marker 11 and
                 // this channel; it is then zeroed so the writer can reuse it.
-                if (intTemp1 == length)
+                if (bytesRead == length)
                 {
                     if (data[0] == 11)
                     {
@@ -218,7 +218,7 @@ namespace QuaviNor.Pipe
                             fs.Write(zeroBuffer, 0, length);
                             fs.Flush();
                             fs.Unlock(positionRead, length);
-                            temp = length;
+                            taken = length;
                             positionRead += length;
                             if (positionRead >= bufferLength * numberOfSlots)
                             {
@@ -237,14 +237,14 @@ namespace QuaviNor.Pipe
             {
                 // An IO error returns -1 for this poll only; the reader loop polls again after 10
                 // ms.
-                temp = -1;
+                taken = -1;
             }
             if (++timeCounter % 300 == 0)
             {
                 readCounter = 0;
                 dt = DateTime.Now;
             }
-            return temp;
+            return taken;
         }
 
     }

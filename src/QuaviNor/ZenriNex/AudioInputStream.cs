@@ -130,41 +130,41 @@ namespace QuaviNor.ZenriNex
 					 
 			// The scratch buffer is sized from dd, so len plus the space used must fit in
 			// dd.Length samples.
-			byte[] xx = new byte[dd.Length*2];
+			byte[] buffer = new byte[dd.Length*2];
 			int ret=0;
-			int tt=0;
-			int p=len*2;
+			int total=0;
+			int left=len*2;
 			// Reads repeat until len samples' bytes arrive or the reader returns 0 or less; a
 			// short read converts only the whole samples received.
-			while(p > 0)
+			while(left > 0)
 			{ 
-				ret=fileReader.Read(xx, tt, p);
+				ret=fileReader.Read(buffer, total, left);
 				if(ret<=0) break;
-				tt = tt + ret;
-				p = p - ret;
+				total = total + ret;
+				left = left - ret;
 			}
-			for(int i=0;i<(tt/2);i++) 
+			for(int i=0;i<(total/2);i++) 
 			{ 
-				dd[i+off]=BitConverter.ToInt16(xx, 2*i);
+				dd[i+off]=BitConverter.ToInt16(buffer, 2*i);
 			} 
 			// -1 means end of file with nothing read, so a caller can tell it from a partial read.
-			if(tt==0)
+			if(total==0)
 			{ 
 				return -1;
 			}
-			return tt/2;
+			return total/2;
 		}
 
         /// <exception cref="IOException" >such as file access (e.g. disk i/o) problems.
     public	int ReadDouble(double[] dd, int ddoff, int ddlen)
 		{  
-			byte[] xx = new byte[dd.Length*2];
-			int ret=fileReader.Read(xx, ddoff*2, ddlen*2);
+			byte[] buffer = new byte[dd.Length*2];
+			int ret=fileReader.Read(buffer, ddoff*2, ddlen*2);
 			if(ret==-1)
 			{
 				return ret;
 			}
-			System.Array.Copy(YAPI.Double2Byte(xx,xx.Length), ddoff, dd, ddoff, ret/2);
+			System.Array.Copy(YAPI.Double2Byte(buffer,buffer.Length), ddoff, dd, ddoff, ret/2);
 			return ret/2;
 		}
 
@@ -181,23 +181,23 @@ namespace QuaviNor.ZenriNex
 				return -1;
 					
 					 
-			byte[] xx=new byte[dd.Length*2];
+			byte[] buffer=new byte[dd.Length*2];
 			int ret=0;
-			int tt=0;
-			int p=len*2;
+			int total=0;
+			int left=len*2;
 			// LoopRead wraps to the file start, so it gives nothing only when there is no data.
-			while(p > 0)
+			while(left > 0)
 			{ 
-				ret=fileReader.LoopRead(xx, tt, p);
+				ret=fileReader.LoopRead(buffer, total, left);
 				if(ret<=0) break;
-				tt = tt + ret;
-				p = p - ret;
+				total = total + ret;
+				left = left - ret;
 			} 
-			if(tt==0)
+			if(total==0)
 				return -1;
 			for(int i=0;i<len;i++) 
 			{ 
-				dd[i+off]=BitConverter.ToInt16(xx, 2*i);
+				dd[i+off]=BitConverter.ToInt16(buffer, 2*i);
 			} 
 		 
 			return len;
@@ -371,32 +371,32 @@ namespace QuaviNor.ZenriNex
             // Only 8- and 16-bit sources are handled; bytes per sample comes from the file, so
             // 8-bit reads are one byte per sample.
             int bytesize = (wfx.wBitsPerSample / 8) * samples;
-            byte[] xx = new byte[bytesize];
+            byte[] buffer = new byte[bytesize];
             int ret = 0;
-            int tt = 0;
+            int total = 0;
             while (bytesize > 0)
             {
-                ret = fileReader.Read(xx, tt, bytesize);
+                ret = fileReader.Read(buffer, total, bytesize);
                 if (ret <= 0) break;
-                tt = tt + ret;
+                total = total + ret;
                 bytesize = bytesize - ret;
             }
 
-            int samplesRead = tt / (wfx.wBitsPerSample / 8);
+            int samplesRead = total / (wfx.wBitsPerSample / 8);
             for (int i = 0; i < samplesRead; i++)
             {
                 if (wfx.wBitsPerSample == 16)
                 {
-                    dd[i + off] = BitConverter.ToInt16(xx, 2 * i);
+                    dd[i + off] = BitConverter.ToInt16(buffer, 2 * i);
                 }
                 else if (wfx.wBitsPerSample == 8)
                 {
                     // Unsigned 8-bit samples are centred on 128 and scaled to the 16-bit range.
-                    dd[i + off] = (short)((xx[i] - 128) << 8);
+                    dd[i + off] = (short)((buffer[i] - 128) << 8);
                 }
             }
 
-            if (tt == 0)
+            if (total == 0)
             {
                 return -1;
             }
@@ -416,28 +416,28 @@ namespace QuaviNor.ZenriNex
             // 44 KHz*2 bytes=88KB   44*1 bytes=44K
             int bytesPerSample = wfx.wBitsPerSample / 8;
             int bytesize = (bytesPerSample * samples);
-            byte[] xx = new byte[bytesize];
+            byte[] buffer = new byte[bytesize];
             int ret = 0;
-            int tt = 0;
+            int total = 0;
             while (bytesize > 0)
             {
-                ret = fileReader.LoopRead(xx, tt, bytesize);
+                ret = fileReader.LoopRead(buffer, total, bytesize);
                 if (ret <= 0) break;
-                tt = tt + ret;
+                total = total + ret;
                 bytesize = bytesize - ret;
             }
-            if (tt == 0)
+            if (total == 0)
                 return -1;
 
             for (int i = 0; i < samples; i++)
             {
                 if (wfx.wBitsPerSample == 16)
                 {
-                    dd[i + off] = BitConverter.ToInt16(xx, 2 * i);
+                    dd[i + off] = BitConverter.ToInt16(buffer, 2 * i);
                 }
                 else if(wfx.wBitsPerSample == 8)
                 {
-                    dd[i + off] = (short)((xx[i] - 128) << 8);
+                    dd[i + off] = (short)((buffer[i] - 128) << 8);
                 }
             }
 
