@@ -44,8 +44,7 @@ namespace QuaviNor
         /// Progress is always reported as 0.
         /// </summary>
         public int getProgress() {
-			int pos=0;
-			return pos;
+			return 0;
         }
         #endregion
 
@@ -188,8 +187,8 @@ namespace QuaviNor
 
 				// The FORM size and the frame count are written as placeholders here and filled in
 				// by Close once the length is known.
-				byte[] FORMBuffer={(byte)0x46, (byte)0x4F, (byte)0x52, (byte)0x4D, (byte)0xFF, (byte)0xFF, (byte)0xFF, (byte)0xFF};
-				byte[] COMMBuffer={(byte)0x41, (byte)0x49, (byte)0x46, (byte)0x46, (byte)0x43, (byte)0x4F, (byte)0x4D, (byte)0x4D, 0, 0, 0, 18};
+				byte[] FORMBuffer={0x46, 0x4F, 0x52, 0x4D, 0xFF, 0xFF, 0xFF, 0xFF};
+				byte[] COMMBuffer={0x41, 0x49, 0x46, 0x46, 0x43, 0x4F, 0x4D, 0x4D, 0, 0, 0, 18};
 
 				bw.Write(FORMBuffer, 0, 8);
 				bw.Write(COMMBuffer, 0, 12);
@@ -200,7 +199,7 @@ namespace QuaviNor
                 bw.Write(YAPI.IeeeExtended((int)wfx.nSamplesPerSec), 0, 10);
 				// The SSND header is followed by zero offset and block size fields, so sample data
 				// starts at byte 54.
-				byte[] SSNDBuffer={(byte)0x53, (byte)0x53, (byte)0x4E, (byte)0x44, (byte)0xFF, (byte)0xFF, (byte)0xFF, (byte)0xFF, 0, 0, 0, 0, 0, 0, 0, 0};
+				byte[] SSNDBuffer={0x53, 0x53, 0x4E, 0x44, 0xFF, 0xFF, 0xFF, 0xFF, 0, 0, 0, 0, 0, 0, 0, 0};
 				bw.Write(SSNDBuffer, 0, 16);
 
 				opened=true;
@@ -210,9 +209,9 @@ namespace QuaviNor
 				fileType=FileType.WAV;
 				// The RIFF and data sizes are placeholders that Close overwrites; the canonical
 				// header is 44 bytes, so data starts at offset 44.
-				byte[] RIFFBuffer={(byte)0x52, (byte)0x49, (byte)0x46, (byte)0x46, (byte)0xFF, (byte)0xFF, (byte)0xFF, (byte)0xFF};
-				byte[] WAVEBuffer={(byte)0x57, (byte)0x41, (byte)0x56, (byte)0x45, (byte)0x66, (byte)0x6D, (byte)0x74, (byte)0x20, 0x10, 0, 0, 0};
-				byte[] DATABuffer={(byte)0x64, (byte)0x61, (byte)0x74, (byte)0x61, (byte)0xFF, (byte)0xFF, (byte)0xFF, 211};
+				byte[] RIFFBuffer={0x52, 0x49, 0x46, 0x46, 0xFF, 0xFF, 0xFF, 0xFF};
+				byte[] WAVEBuffer={0x57, 0x41, 0x56, 0x45, 0x66, 0x6D, 0x74, 0x20, 0x10, 0, 0, 0};
+				byte[] DATABuffer={0x64, 0x61, 0x74, 0x61, 0xFF, 0xFF, 0xFF, 211};
 				fw=new FileStream(OpenFileName, FileMode.Create, FileAccess.ReadWrite);
 				bw=new BinaryWriter(fw);
 

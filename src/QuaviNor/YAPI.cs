@@ -17,10 +17,10 @@ namespace QuaviNor
         /// Drops everything from the last dot on, so "1.2.3" becomes "1.2"; with no dot LastIndexOf
         /// gives -1 and Remove throws.
         /// </summary>
-        public static string GetShortVersion(string fullVersion)//006917j
+        public static string GetShortVersion(string fullVersion)
         {
             int i = fullVersion.LastIndexOf('.');
-            return fullVersion.Remove(i);//006917
+            return fullVersion.Remove(i);
         }
 
         /// <summary>
@@ -132,7 +132,7 @@ namespace QuaviNor
             // 0x4000 + 0x1E is 16383 + 31: the exponent bias plus the position of the top mantissa
             // bit. For 44100 this is 0x401E - 16 = 0x400E, which gives the bytes 40 0E.
             byte[] stream1 = BigStream((short)(0x4000 + 0x1e - i));
-            byte[] stream2 = BigStream((int)(SampleRate));
+            byte[] stream2 = BigStream(SampleRate);
             // Uses the int overload, so the low four mantissa bytes are all zero.
             byte[] stream3 = BigStream(0);//[0000]
             Array.Copy(stream1, 0, stream, 0, 2);
@@ -220,7 +220,7 @@ namespace QuaviNor
             temp[1] = data[8];
             low1 = BitConverter.ToUInt16(temp, 0);
 
-            l2 = ((long)((hi1 << 16) | low1));
+            l2 = ((hi1 << 16) | low1);
 
             if ((exp == 0) && (l1 == 0) && (l2 == 0))
                 result = 0;
@@ -292,8 +292,7 @@ namespace QuaviNor
                     if (bq.QueueSizeInBytes() < chunk.Length)
                     {
                         int len = chunk.Length - bq.QueueSizeInBytes();
-                        byte[] fill = new byte[len];
-                        fill = br.ReadBytes(len);
+                        byte[] fill = br.ReadBytes(len);
                         bq.Enqueue(fill);//add to the end
                     }
                     byte[] temp = new byte[chunk.Length];

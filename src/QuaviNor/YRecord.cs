@@ -86,8 +86,7 @@ namespace QuaviNor
 		
 		public int getProgress()
 		{
-			int ret = 0;
-			return (ret);
+			return 0;
 		}
 		
 		public void Start()

@@ -55,7 +55,7 @@ namespace ZenriNex
                 // The sample rate is passed as both frame rate and sample rate, and the data is
                 // marked little-endian.
                 audioFormat = new AudioFormat((int)wfx.nSamplesPerSec,
-                    (int)wfx.wBitsPerSample, (int)wfx.nChannels, (int)wfx.nBlockAlign, (int)wfx.nSamplesPerSec, false);
+                    wfx.wBitsPerSample, wfx.nChannels, wfx.nBlockAlign, (int)wfx.nSamplesPerSec, false);
             }
             return ret;
         }

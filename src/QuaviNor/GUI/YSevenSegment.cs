@@ -28,7 +28,7 @@ namespace QuaviNor.GUI
         /// One polygon per segment, in cell coordinates. The index order must match the columns of
         /// bySegment.
         /// </summary>
-        private readonly Point[][] apt = new Point[7 - 0][];
+        private readonly Point[][] apt = new Point[7][];
 
 		public YSevenSegment()
 		{
@@ -42,8 +42,8 @@ namespace QuaviNor.GUI
             this.bitmap = new Bitmap(this.Size.Width, this.Size.Height);
             this.bitmapBGD = new Bitmap(this.Size.Width, this.Size.Height);
 
-            Graphics grfx = Graphics.FromImage((Image) this.bitmap);
-            Graphics grfx2 = Graphics.FromImage((Image) this.bitmapBGD);
+            Graphics grfx = Graphics.FromImage(this.bitmap);
+            Graphics grfx2 = Graphics.FromImage(this.bitmapBGD);
             Rectangle rect = new Rectangle(0, 0, this.bitmapBGD.Width, this.bitmapBGD.Height);
 
             SolidBrush brush = new SolidBrush( this.BackColor );
@@ -51,13 +51,13 @@ namespace QuaviNor.GUI
             brush.Dispose();
             grfx.DrawImage(this.bitmapBGD, 0, 0, this.bitmapBGD.Width, this.bitmapBGD.Height);
 
-			this.apt[0 - 0] = new Point[] { new Point(1, 0), new Point(13, 0), new Point(10, 3), new Point(4, 3) };
-			this.apt[1 - 0] = new Point[] { new Point(0, 1), new Point(3, 4), new Point(3, 8), new Point(0, 11) };
-			this.apt[2 - 0] = new Point[] { new Point(11, 4), new Point(14, 1), new Point(14, 11), new Point(11, 8) };
-			this.apt[3 - 0] = new Point[] { new Point(3, 10), new Point(11, 10), new Point(12, 11), new Point(12, 12), new Point(11, 13), new Point(3, 13), new Point(2, 12), new Point(2, 11) };
-			this.apt[4 - 0] = new Point[] { new Point(0, 12), new Point(3, 15), new Point(3, 19), new Point(0, 22) };
-			this.apt[5 - 0] = new Point[] { new Point(11, 15), new Point(14, 12), new Point(14, 22), new Point(11, 19) };
-			this.apt[6 - 0] = new Point[] { new Point(4, 20), new Point(10, 20), new Point(13, 23), new Point(1, 23) };
+			this.apt[0] = new Point[] { new Point(1, 0), new Point(13, 0), new Point(10, 3), new Point(4, 3) };
+			this.apt[1] = new Point[] { new Point(0, 1), new Point(3, 4), new Point(3, 8), new Point(0, 11) };
+			this.apt[2] = new Point[] { new Point(11, 4), new Point(14, 1), new Point(14, 11), new Point(11, 8) };
+			this.apt[3] = new Point[] { new Point(3, 10), new Point(11, 10), new Point(12, 11), new Point(12, 12), new Point(11, 13), new Point(3, 13), new Point(2, 12), new Point(2, 11) };
+			this.apt[4] = new Point[] { new Point(0, 12), new Point(3, 15), new Point(3, 19), new Point(0, 22) };
+			this.apt[5] = new Point[] { new Point(11, 15), new Point(14, 12), new Point(14, 22), new Point(11, 19) };
+			this.apt[6] = new Point[] { new Point(4, 20), new Point(10, 20), new Point(13, 23), new Point(1, 23) };
 			grfx.Dispose();
             grfx2.Dispose();
 
@@ -112,7 +112,7 @@ namespace QuaviNor.GUI
         {
             lock(this)
             {
-                Graphics sevenseg = Graphics.FromImage((System.Drawing.Image) this.bitmap);
+                Graphics sevenseg = Graphics.FromImage(this.bitmap);
 
                 sevenseg.DrawImage(this.bitmapBGD, 0, 0, this.bitmapBGD.Width, this.bitmapBGD.Height);
                 switch (this.mode) 
@@ -212,8 +212,7 @@ namespace QuaviNor.GUI
 			    if (bySegment[num, i] == 1) 
 				    Fill(this.apt[i], brush, x, y);
             }
-			float ret = x + 16;
-	        return ret;
+			return x + 16;
         }
 
         private float Colon(Brush brush, float x, float y)
@@ -225,8 +224,7 @@ namespace QuaviNor.GUI
             {
 				Fill(dot[i], brush, x, y);
             }
-            float ret = x + 4;
-            return ret;
+            return x + 4;
         }
 
         private float Dot(Brush brush, float x, float y)
@@ -237,8 +235,7 @@ namespace QuaviNor.GUI
             {
 				Fill(dot[i], brush, x, y);
             }
-            float ret = x + 6;
-            return ret;
+            return x + 6;
         }
 
         private float Minus(Brush brush, float x, float y)
@@ -249,8 +246,7 @@ namespace QuaviNor.GUI
             {
 				Fill(minuspt[i], brush, x, y);
             }
-            float ret = x + 16;
-            return ret;
+            return x + 16;
         }
 
         private float Remain(Brush brush, float x, float y)
@@ -261,8 +257,7 @@ namespace QuaviNor.GUI
             {
 				Fill(remain[i], brush, x, y);
             }
-            float ret = x + 6;
-            return ret;
+            return x + 6;
         }
 
         /// <summary>
@@ -271,7 +266,7 @@ namespace QuaviNor.GUI
         /// </summary>
         private void Fill(Point[] apt, Brush brush, float x, float y)
         {
-            Graphics grfx = Graphics.FromImage((Image) this.bitmap);
+            Graphics grfx = Graphics.FromImage(this.bitmap);
             PointF[] apts = new PointF[apt.Length];
 	        for (int i = 0; i < apt.Length; i++) 
 	        {
@@ -449,7 +444,7 @@ namespace QuaviNor.GUI
         public void SetBackGroundImage(System.Drawing.Image image)
         {
             Rectangle rectBGD = new Rectangle(0, 0, this.bitmapBGD.Width, this.bitmapBGD.Height);
-            Graphics grfx = Graphics.FromImage((System.Drawing.Image) this.bitmapBGD);
+            Graphics grfx = Graphics.FromImage(this.bitmapBGD);
             grfx.DrawImage(image, rectBGD, this.Location.X, this.Location.Y, this.bitmapBGD.Width, this.bitmapBGD.Height, GraphicsUnit.Pixel);
             grfx.Dispose();
             this.bBackgroundImageSet = true;
@@ -463,8 +458,8 @@ namespace QuaviNor.GUI
             if(this.bBackgroundImageSet == true)
                 return;
             
-            Graphics grfx = Graphics.FromImage((System.Drawing.Image) this.bitmap);
-            Graphics grfx2 = Graphics.FromImage((System.Drawing.Image) this.bitmapBGD);
+            Graphics grfx = Graphics.FromImage(this.bitmap);
+            Graphics grfx2 = Graphics.FromImage(this.bitmapBGD);
             Rectangle rect = new Rectangle(0 ,0, this.bitmapBGD.Width, this.bitmapBGD.Height);
             SolidBrush brush = new SolidBrush( this.BackColor );
             grfx2.FillRectangle(brush, rect);

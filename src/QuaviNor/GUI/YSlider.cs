@@ -537,7 +537,7 @@ namespace QuaviNor.GUI
             // Faktor berechnen
             dbinc = (double)range / (double)(this.ClientSize.Width - thumbWidth);
 
-            return (long)((double)pos * dbinc) + minimum;
+            return (long)(pos * dbinc) + minimum;
         }
 
 

@@ -74,11 +74,11 @@ namespace QuaviNor.GUI
             bitmapChannel = new Bitmap(bgWidth, bgHeight);
             bitmapProgress = new Bitmap(bgWidth, bgHeight);
 
-            Graphics channel = Graphics.FromImage((System.Drawing.Image) bitmapChannel);
+            Graphics channel = Graphics.FromImage(bitmapChannel);
             channel.DrawImage(image, rectBG, 0, 0, bgWidth, bgHeight, GraphicsUnit.Pixel);
             channel.Dispose();
 
-            Graphics progress = Graphics.FromImage((System.Drawing.Image) bitmapProgress);
+            Graphics progress = Graphics.FromImage(bitmapProgress);
             // The source rectangle starts at y = bgHeight, which is the bottom half of the skin.
             progress.DrawImage(image, rectBG, 0, bgHeight, bgWidth, bgHeight, GraphicsUnit.Pixel);
             progress.Dispose();
@@ -113,21 +113,21 @@ namespace QuaviNor.GUI
             {
                 // Composes background, channel and bar off screen in bitmapDraw, then copies the
                 // result to the target in one draw.
-                Graphics grfx = Graphics.FromImage((System.Drawing.Image) bitmapDraw);
+                Graphics grfx = Graphics.FromImage(bitmapDraw);
 
-                grfx.DrawImage((System.Drawing.Image) bitmapBG, rectBG, 0, 0, rectBG.Width, rectBG.Height, GraphicsUnit.Pixel);
+                grfx.DrawImage(bitmapBG, rectBG, 0, 0, rectBG.Width, rectBG.Height, GraphicsUnit.Pixel);
 
-                grfx.DrawImage((System.Drawing.Image) bitmapChannel, rectBG, 0, 0, rectBG.Width, rectBG.Height, GraphicsUnit.Pixel);
+                grfx.DrawImage(bitmapChannel, rectBG, 0, 0, rectBG.Width, rectBG.Height, GraphicsUnit.Pixel);
             
                 // Integer scaling. With a width of 200 and m_Level 10, the bar is 200*10/25 = 80
                 // px.
                 rectDraw = new Rectangle(0, 0, rectBG.Width * m_Level / NumLevels, rectBG.Height);
             
-                grfx.DrawImage((System.Drawing.Image) bitmapProgress, rectDraw, 0, 0, rectBG.Width*m_Level/NumLevels, rectBG.Height, GraphicsUnit.Pixel);
+                grfx.DrawImage(bitmapProgress, rectDraw, 0, 0, rectBG.Width*m_Level/NumLevels, rectBG.Height, GraphicsUnit.Pixel);
 
                 grfx.Dispose();
 
-                g.DrawImage((System.Drawing.Image) bitmapDraw, rectBG, 0, 0, rectBG.Width, rectBG.Height, GraphicsUnit.Pixel);
+                g.DrawImage(bitmapDraw, rectBG, 0, 0, rectBG.Width, rectBG.Height, GraphicsUnit.Pixel);
             }
         }
         #region Component Designer generated code
@@ -192,7 +192,7 @@ namespace QuaviNor.GUI
                             droprate = 1;
                             // Logarithmic mapping. A value of 999 gives
                             // 25*log10(1000)/log10(32768), about 16.6, which truncates to 16.
-                            m_Level = (int)((double)NumLevels*(Math.Log10((double)value+1)/MaxConstant));
+                            m_Level = (int)(NumLevels*(Math.Log10(value+1)/MaxConstant));
                         }
                     }
                     else
@@ -205,9 +205,9 @@ namespace QuaviNor.GUI
                             if((NumLevels * this.level / 32767) > m_Level )
                             {
                                 droprate = 1;
-                                // The long cast keeps NumLevels*level in 64-bit arithmetic. 16384
+                                // level is a long, so NumLevels*level is 64-bit arithmetic. 16384
                                 // gives 25*16384/32767 = 12.
-                                m_Level = (int)((long)NumLevels * this.level / 32767 );
+                                m_Level = (int)(NumLevels * this.level / 32767 );
                             }
                         }
                     }
@@ -247,7 +247,7 @@ namespace QuaviNor.GUI
         /// </summary>
         public void SetBackGroundImage(System.Drawing.Image image)
         {
-            Graphics grfx = Graphics.FromImage((System.Drawing.Image) this.bitmapBG);
+            Graphics grfx = Graphics.FromImage(this.bitmapBG);
             // A form's own location is on the screen, not in its image, so only a container
             // inside the form is compensated for.
             if(bUseParentLocationCompensation && this.Parent != this.ParentForm)

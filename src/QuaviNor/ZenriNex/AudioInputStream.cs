@@ -45,9 +45,9 @@ namespace QuaviNor.ZenriNex
 				wfx.wFormatTag=1;
 				wfx.nBlockAlign=(ushort)((wfx.nChannels)*(wfx.wBitsPerSample)/8);
 				audioFormat = new AudioFormat((int)wfx.nSamplesPerSec,
-					(int)wfx.wBitsPerSample, 
-					(int)wfx.nChannels, 
-					(int)wfx.nBlockAlign, 
+					wfx.wBitsPerSample, 
+					wfx.nChannels, 
+					wfx.nBlockAlign, 
 					(int)wfx.nSamplesPerSec, 
 					false);
 			}
@@ -259,8 +259,8 @@ namespace QuaviNor.ZenriNex
                 // because samples are mixed down on read.
                 frameSize = 2;
                 audioFormat = new AudioFormat((int)wfx.nSamplesPerSec,
-                    (int)16,
-                    (int)1,
+                    16,
+                    1,
                     frameSize,
                     (int)wfx.nSamplesPerSec,
                     false);

@@ -30,8 +30,7 @@ namespace QuaviNor.ZenriNex
 	/// </summary>
 	public int  available()
 		{
-		int returnValue = 0;
-		return returnValue;
+		return 0;
 		}
 
 	public void  close()
@@ -67,8 +66,7 @@ namespace QuaviNor.ZenriNex
 
 	public long skip(long n)
 		{
-		long returnValue = 0;
-		return returnValue;
+		return 0;
 		}
 
 	#endregion
