@@ -33,76 +33,76 @@ namespace QuaviNor
             uint cbwic);
         [DllImport("winmm.dll", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
         public static extern uint waveInGetNumDevs();
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         public static extern UInt32 MixerGetNumDevs();
         /// <summary>
         /// Later mixer calls take no handle, so they act on the mixer the native library opened
         /// here until MixerClose.
         /// </summary>
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         public static extern Int32 MixerOpenFromMixerId(UInt32 mixerId);
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         public static extern Int32 MixerOpenFromWaveOutId(UInt32 waveOutId);
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         public static extern Int32 MixerOpenFromWaveInId(UInt32 waveInId);
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         public static extern Int32 MixerOpenFromWaveInHandle(UInt32 waveInHandle);
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         public static extern Int32 MixerClose();
         /// <summary>
         /// The marshaler copies the returned UTF-16 string and frees the native pointer with
         /// CoTaskMemFree, so the native side must return memory from CoTaskMemAlloc. The same holds
         /// for every string return below.
         /// </summary>
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         [return: MarshalAs(UnmanagedType.LPWStr)]
         public static extern string MixerDeviceName();
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         public static extern UInt32 MixerNumDestinations();
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         [return: MarshalAs(UnmanagedType.LPWStr)]
         public static extern string MixerDestinationName(UInt32 num);
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         public static extern UInt32 MixerDestinationNumConnections(UInt32 num);
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         public static extern UInt32 MixerDestinationLineID(UInt32 num);
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         public static extern UInt32 MixerSourceLineID(UInt32 dst, UInt32 source);
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         [return: MarshalAs(UnmanagedType.LPWStr)]
         public static extern string MixerSourceName2(UInt32 dst, UInt32 source);
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         public static extern UInt32 MixerSourceType(UInt32 dst, UInt32 source);
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         [return: MarshalAs(UnmanagedType.LPWStr)]
         public static extern string MixerSourceName(UInt32 lineid);
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         public static extern UInt32 MixerSourceNumControls(UInt32 dst, UInt32 source);
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         public static extern UInt32 MixerControlID(UInt32 lineid, UInt32 numcontrols, UInt32 index);
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         [return: MarshalAs(UnmanagedType.LPWStr)]
         public static extern string MixerControlName(UInt32 controlid);
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         [return: MarshalAs(UnmanagedType.LPWStr)]
         public static extern string MixerControlType(UInt32 controlid);
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         public static extern UInt32 MixerSourceNumControlsFromLineID(UInt32 lineid);
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         public static extern UInt32 MixerDestinationNumControls(UInt32 num);
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         public static extern UInt32 MixerSelectSourceControl(UInt32 controlid,
             [MarshalAs(UnmanagedType.LPWStr)]string item);
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         public static extern UInt32 MixerControlMultipleItems(UInt32 controlid);
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         public static extern UInt32 MixerSetVolume(UInt32 controlid, UInt32 dwValue);
         /// <summary>
         /// bMute marshals as a 4-byte Win32 BOOL by default.
         /// </summary>
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         public static extern UInt32 MixerMuteSwitch(UInt32 controlid, bool bMute);
-        [DllImport("QuaviNor.Wave.dll")]
+        [DllImport(dll)]
         public static extern bool MixerGetMuteSwitch(UInt32 controlid);
 
         public unsafe static uint MixerwaveOutGetNumDevs()
