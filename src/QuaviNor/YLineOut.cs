@@ -21,11 +21,10 @@ namespace QuaviNor
         #region *===open===
         public int open(int uDeviceId,int nChannels, int nSamplesPerSec, int nBitsPerSample, int bufferLength)
 		{
-			int r=1;
 			bRunning=false;
 			// Whatever the native call does, open always returns 1.
 			NativeSound.OpenOutputStream(uDeviceId, nChannels, nSamplesPerSec, nBitsPerSample,bufferLength);
-			return r;
+			return 1;
 		}
         #endregion
 
